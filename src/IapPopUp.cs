@@ -1,0 +1,12 @@
+using UnityEngine;
+using System;
+
+// PLACEHOLDER so that the build passes; written for real in issue 5.
+public class IapPopUp : MonoBehaviour
+{
+    public enum IapShopType { Full_Decora, Full_Level }
+
+    public IapShopType shopType;
+
+    public void SetVideoUnlockCallback(string id, Action callback) { throw new NotImplementedException(); }
+}
