@@ -50,6 +50,29 @@ public abstract class World : IDisposable
         return last;
     }
 
+    /// <summary>Puts the pointer over a world point (through Camera.main), held or not, and runs a frame.</summary>
+    protected static void Pointer(Vector3 world, bool held)
+    {
+        Host.pointer = Camera.main.WorldToScreenPoint(world);
+        Host.pointerHeld = held;
+        Host.Frame();
+    }
+
+    /// <summary>A press and release on a world point.</summary>
+    protected static void Tap(Vector3 world)
+    {
+        Pointer(world, true);
+        Pointer(world, false);
+    }
+
+    /// <summary>Presses at from, moves to to in steps (a frame each), and releases there.</summary>
+    protected static void Drag(Vector3 from, Vector3 to, int steps = 8)
+    {
+        Pointer(from, true);
+        for (int i = 1; i <= steps; i++) Pointer(Vector3.Lerp(from, to, i / (float)steps), true);
+        Pointer(to, false);
+    }
+
     /// <summary>Registers a prefab: build is given the inactive root to fill in, as a prefab asset holds it.</summary>
     protected static GameObject Prefab(string path, Action<GameObject> build, params Type[] components)
     {
