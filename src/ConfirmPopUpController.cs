@@ -94,8 +94,7 @@ public class ConfirmPopUpController : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the other pop-ups, this looks up a root object named Canvas rather than the tag;
-    /// returns null when the prefab is missing.
+    /// Returns null when the prefab is missing.
     /// </summary>
     public static ConfirmPopUpController CreateAlert()
     {
@@ -103,7 +102,7 @@ public class ConfirmPopUpController : MonoBehaviour
         if (target)
         {
             RectTransform clone = Instantiate(target);
-            clone.SetParent(GameObject.Find("/Canvas").transform);
+            clone.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
             clone.localScale = Vector3.one;
             clone.localPosition = Vector3.zero;
             return clone.GetComponent<ConfirmPopUpController>();

@@ -1,11 +1,42 @@
 using UnityEngine;
-using System;
 
-// PLACEHOLDER so that the build passes; written for real in issue 5. Prefab "LevelSelectPopup";
-// the level buttons call OnClickLevel(1..4), the close button OnClickClose.
+/// <summary>
+/// The map of the four levels: an open level loads through Loading, a locked one offers the levels
+/// purchase. Prefab "LevelSelectPopup"; the level buttons call OnClickLevel(1..4), the close
+/// button OnClickClose.
+/// </summary>
 public class LevelSelectPopup : MonoBehaviour
 {
-    public static void Show() { throw new NotImplementedException(); }
-    public void OnClickLevel(int level) { throw new NotImplementedException(); }
-    public void OnClickClose() { throw new NotImplementedException(); }
+    private static readonly string[] m_levels = { UnlockManager.Level1, UnlockManager.Level2, UnlockManager.Level3, UnlockManager.Level4 };
+
+    public static void Show()
+    {
+        Transform popup = Instantiate(Resources.Load<Transform>("LevelSelectPopup"));
+        popup.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        popup.localScale = Vector3.one;
+        popup.localPosition = Vector3.zero;
+    }
+
+    /// <summary>
+    /// The first level, Bath, is never locked.
+    /// </summary>
+    public void OnClickLevel(int level)
+    {
+        string scene = m_levels[level - 1];
+        if (level == 1 || UnlockManager.instance.GetMapSceneUnlockStatus(scene))
+        {
+            Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+            loading.nextScene = scene;
+            Destroy(gameObject);
+        }
+        else
+        {
+            IapPopUp.Create("IapPopUp", IapPopUp.IapShopType.Full_Level);
+        }
+    }
+
+    public void OnClickClose()
+    {
+        Destroy(gameObject);
+    }
 }

@@ -1,12 +1,29 @@
 using UnityEngine;
 using System;
 
-// PLACEHOLDER so that the build passes; written for real in issue 5. Prefab "RateUsPopUp"; the
-// buttons call OnClickRate and OnClickClose.
+/// <summary>
+/// Asks for a rating. Either button closes it: OnClose runs, if one was given, and the pop-up is
+/// destroyed.
+/// </summary>
 public class RateUsPopUp : MonoBehaviour
 {
     public Action OnClose;
 
-    public void OnClickRate() { throw new NotImplementedException(); }
-    public void OnClickClose() { throw new NotImplementedException(); }
+    /// <summary>
+    /// Saves the rate-us flag, so that no page asks again.
+    /// </summary>
+    public void OnClickRate()
+    {
+        UnlockManager.instance.SaveRateused();
+        OnClickClose();
+    }
+
+    public void OnClickClose()
+    {
+        if (OnClose != null)
+        {
+            OnClose();
+        }
+        Destroy(gameObject);
+    }
 }

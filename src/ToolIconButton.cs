@@ -3,9 +3,11 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using System;
 
-// PLACEHOLDER so that the build passes; written for real in issue 5. The members below are the
-// contract the level tests use: a click arrives as OnPointerClick, the Inspector wires onClick
-// to the views' ChangeX(GameObject) handlers, and lockType None means the icon is free.
+/// <summary>
+/// A selectable item icon. An open icon hands its own GameObject to the handler the Inspector
+/// wires on onClick (the views' ChangeX(GameObject)); a locked one offers the purchase behind
+/// iapShopType and, for LockType.Video, a rewarded video that opens it for a day.
+/// </summary>
 public class ToolIconButton : MonoBehaviour, IPointerClickHandler
 {
     public enum LockType { None, Iap, Video }
@@ -13,13 +15,59 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
     [Serializable]
     public class IconClickEvent : UnityEvent<GameObject> { }
 
+    /// <summary>
+    /// PlayerPrefs key of the video unlock's time.
+    /// </summary>
     public string id;
     public LockType lockType;
     public IapPopUp.IapShopType iapShopType;
     public GameObject lockIcon;
     public IconClickEvent onClick = new IconClickEvent();
 
-    public void OnPointerClick(PointerEventData eventData) { throw new NotImplementedException(); }
+    /// <summary>
+    /// A purchase or a video unlock still in time opens the icon.
+    /// </summary>
+    void Start()
+    {
+        if (lockType != LockType.None && UnlockManager.instance.GetSideIconUnlockStatus(this))
+        {
+            Unlock();
+        }
+    }
 
-    public void Unlock() { throw new NotImplementedException(); }
+    /// <summary>
+    /// A disabled icon ignores clicks.
+    /// </summary>
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (!enabled)
+        {
+            return;
+        }
+        if (lockType == LockType.None)
+        {
+            onClick.Invoke(gameObject);
+        }
+        else if (lockType == LockType.Video)
+        {
+            IapPopUp.Create("MiniIapPopup", iapShopType).SetVideoUnlockCallback(id, () =>
+            {
+                UnlockManager.instance.SaveSideIconUnlock(this);
+                Unlock();
+            });
+        }
+        else
+        {
+            IapPopUp.Create("IapPopUp", iapShopType);
+        }
+    }
+
+    public void Unlock()
+    {
+        lockType = LockType.None;
+        if (lockIcon)
+        {
+            lockIcon.SetActive(false);
+        }
+    }
 }
