@@ -42,8 +42,9 @@ public static class Prefabs
 
     static GameObject Root(string path, params Type[] components)
     {
-        var go = new GameObject(path, components);
+        var go = new GameObject(path, Array.FindAll(components, t => t == typeof(RectTransform)));
         go.SetActive(false);
+        foreach (Type t in components) if (t != typeof(RectTransform)) go.AddComponent(t);
         return go;
     }
 

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+using Shop = IapPopUp.IapShopType;
+using Lock = ToolIconButton.LockType;
+
+public class PurchasePopupTests : World
+{
+    readonly GameObject m_canvas;
+    readonly List<GameObject> m_clicked = new List<GameObject>();
+
+    public PurchasePopupTests()
+    {
+        Prefabs.Register();
+        m_canvas = Prefabs.Canvas();
+    }
+
+    /// <summary>An icon as the bars hold it: the Inspector wires onClick to a view's ChangeX(GameObject).</summary>
+    ToolIconButton Icon(Transform parent, Lock lockType, Shop shop)
+    {
+        var icon = Make("bed_3", parent, typeof(RectTransform), typeof(ToolIconButton)).GetComponent<ToolIconButton>();
+        icon.id = icon.name;
+        icon.lockType = lockType;
+        icon.iapShopType = shop;
+        icon.lockIcon = Make("lock", icon.transform);
+        icon.onClick.AddListener(m_clicked.Add);
+        return icon;
+    }
+
+    /// <summary>The open page (BedTime, its scene not loaded): a decoration icon and a first-bar level icon.</summary>
+    ToolIconButton[] Page()
+    {
+        var go = new GameObject("BedTime");
+        go.SetActive(false);
+        var ui = go.AddComponent<BedTimeUIController>();
+        var page = go.AddComponent<BedTimeManager>();
+        page.uiController = ui;
+        ui.bedIcons = ui.blanketIcons = ui.pillowIcons = ui.bedToyIcons = (RectTransform)Make("bed", go.transform, typeof(RectTransform)).transform;
+        ui.firstIconBar = (RectTransform)Make("first", go.transform, typeof(RectTransform)).transform;
+        GamePageManager.gamePageInstance = page;
+        return new[] { Icon(ui.bedIcons, Lock.Iap, Shop.Full_Decora), Icon(ui.firstIconBar, Lock.Iap, Shop.Full_Level) };
+    }
+
+    static IapPopUp Offer(string prefab, Shop shop)
+    {
+        IapPopUp pop = Object.FindObjectOfType<IapPopUp>();
+        Assert.Equal(prefab + "(Clone)", pop.name);
+        Assert.Equal(shop, pop.shopType);
+        return pop;
+    }
+
+    [Fact]
+    public void BuyingUnlocksOnlyWhenPaidAndReachesTheOpenPage()
+    {
+        ToolIconButton[] icons = Page();
+        icons[0].OnPointerClick(null);
+        Assert.Empty(m_clicked);
+        IapPopUp pop = Offer("IapPopUp", Shop.Full_Decora);
+        Assert.Same(m_canvas.transform, pop.transform.parent);
+
+        pop.OnClickBuy();
+        Host.Frame();
+        Assert.True(pop);
+        Assert.False(UnlockManager.instance.GetUnlockAllContent());
+        Assert.True(icons[0].lockIcon.activeSelf);
+
+        PluginManager.Instance.SetProductPaid(UnlockManager.all_content);
+        pop.OnClickBuy();
+        Host.Frame();
+        Assert.False(pop);
+        Assert.True(UnlockManager.instance.GetUnlockAllContent());
+        Assert.False(icons[0].lockIcon.activeSelf);
+        Assert.True(icons[1].lockIcon.activeSelf);
+        icons[0].OnPointerClick(null);
+        Assert.Equal(new[] { icons[0].gameObject }, m_clicked);
+    }
+
+    [Fact]
+    public void LockedSceneCallsBackOnceAfterTheLevelsPurchase()
+    {
+        ToolIconButton[] icons = Page();
+        int started = 0;
+        GamePageManager.gamePageInstance.ShowSceneLock(UnlockManager.Level2, () => started++);
+        IapPopUp pop = Offer("IapPopUp", Shop.Full_Level);
+        pop.OnClickBuy();
+        Host.Frame();
+        Assert.Equal(0, started);
+
+        PluginManager.Instance.SetProductPaid(UnlockManager.all_level);
+        pop.OnClickBuy();
+        Host.Run(0.5f);
+        Assert.Equal(1, started);
+        Assert.False(pop);
+        Assert.False(icons[1].lockIcon.activeSelf);
+        Assert.True(icons[0].lockIcon.activeSelf);
+
+        GamePageManager.gamePageInstance.ShowSceneLock(UnlockManager.Level4, () => started++);
+        Assert.Equal(2, started);
+        Assert.Null(Object.FindObjectOfType<IapPopUp>());
+    }
+
+    [Fact]
+    public void ClosingTheSceneLockWithoutAnUnlockLeadsHome()
+    {
+        Page();
+        GamePageManager.gamePageInstance.ShowSceneLock(UnlockManager.Level3, () => Assert.Fail("started"));
+        Offer("IapPopUp", Shop.Full_Level).OnClickClose();
+        Assert.Equal("HomePage", Object.FindObjectOfType<Loading>().nextScene);
+    }
+
+    [Fact]
+    public void VideoOpensAnIconForADayAndADisabledIconDoesNothing()
+    {
+        ToolIconButton icon = Icon(null, Lock.Video, Shop.Full_Decora);
+        Host.Frame();
+        icon.OnPointerClick(null);
+        IapPopUp pop = Offer("MiniIapPopup", Shop.Full_Decora);
+        pop.OnClickVideo();
+        Host.Frame();
+        Assert.True(pop);
+        Assert.True(icon.lockIcon.activeSelf);
+
+        PluginManager.Instance.SetVideoWatched(true);
+        pop.OnClickVideo();
+        Host.Frame();
+        Assert.False(pop);
+        Assert.False(icon.lockIcon.activeSelf);
+        icon.OnPointerClick(null);
+        icon.enabled = false;
+        icon.OnPointerClick(null);
+        Assert.Equal(new[] { icon.gameObject }, m_clicked);
+
+        foreach (double hours in new[] { 12.0, 48.0 })
+        {
+            PlayerPrefs.SetInt(icon.id, (int)((DateTime.Now.AddHours(-hours).Ticks * 0.0000001f) / 60));
+            ToolIconButton again = Icon(null, Lock.Video, Shop.Full_Decora);
+            Host.Frame();
+            Assert.Equal(hours > 24, again.lockIcon.activeSelf);
+        }
+    }
+}
