@@ -140,4 +140,20 @@ public class PurchasePopupTests : World
             Assert.Equal(hours > 24, again.lockIcon.activeSelf);
         }
     }
+
+    [Fact]
+    public void LevelSelectOffersTheLevelsPurchaseForALockedLevelAndLoadsBath()
+    {
+        LevelSelectPopup.Show();
+        LevelSelectPopup map = Object.FindObjectOfType<LevelSelectPopup>();
+        Assert.Same(m_canvas.transform, map.transform.parent);
+        map.OnClickLevel(4);
+        Offer("IapPopUp", Shop.Full_Level);
+        Assert.Null(Object.FindObjectOfType<Loading>());
+
+        map.OnClickLevel(1);
+        Assert.Equal(UnlockManager.Level1, Object.FindObjectOfType<Loading>().nextScene);
+        Host.Frame();
+        Assert.False(map);
+    }
 }
