@@ -32,7 +32,30 @@ public abstract class GamePageManager : BasePageManager
         OnLoadingRemoved();
     }
 
-    public void ShowSceneLock(string sceneId, Action onUnlocked) { throw new NotImplementedException(); }
+    /// <summary>
+    /// An open scene calls back at once. A locked one offers the levels purchase and calls back
+    /// once the pop-up closes on an unlock; closed without one, it leads home.
+    /// </summary>
+    public void ShowSceneLock(string sceneId, Action onUnlocked)
+    {
+        if (UnlockManager.instance.GetMapSceneUnlockStatus(sceneId))
+        {
+            onUnlocked();
+            return;
+        }
+        IapPopUp.Create("IapPopUp", IapPopUp.IapShopType.Full_Level).OnClose = () =>
+        {
+            if (UnlockManager.instance.GetMapSceneUnlockStatus(sceneId))
+            {
+                onUnlocked();
+            }
+            else
+            {
+                Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "HomePage";
+            }
+        };
+    }
 
     /// <summary>
     /// Plays a baby voice; with interrupt the voice played before stops.
@@ -68,5 +91,25 @@ public abstract class GamePageManager : BasePageManager
     string RandomVoice()
     {
         return "Voices/common " + UnityEngine.Random.Range(1, 9);
+    }
+
+    /// <summary>
+    /// A purchase reaches the open page: decorations its OnUnlockContents, levels its
+    /// OnUnlockLevels.
+    /// </summary>
+    public static void OnPurchased(IapPopUp.IapShopType shopType)
+    {
+        if (!gamePageInstance)
+        {
+            return;
+        }
+        if (shopType == IapPopUp.IapShopType.Full_Decora)
+        {
+            gamePageInstance.OnUnlockContents();
+        }
+        else
+        {
+            gamePageInstance.OnUnlockLevels();
+        }
     }
 }
