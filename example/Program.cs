@@ -17,18 +17,10 @@ foreach (string path in new[] { "Loading2", "Loading" })
 }
 
 var launch = new GameObject("LaunchManager").AddComponent<LaunchManager>();
-launch.ios_full_version = "ios.full_version";
-launch.ios_all_content = "ios.all_content";
-launch.ios_all_level = "ios.all_level";
-launch.ios_no_ads = "ios.no_ads";
-launch.gp_full_version = "gp.full_version";
-launch.gp_all_content = "gp.all_content";
-launch.gp_all_level = "gp.all_level";
-launch.gp_no_ads = "gp.no_ads";
-launch.amazon_full_version = "amazon.full_version";
-launch.amazon_all_content = "amazon.all_content";
-launch.amazon_all_level = "amazon.all_level";
-launch.amazon_no_ads = "amazon.no_ads";
+// The store ids the Inspector holds, e.g. "gp.no_ads" for gp_no_ads.
+foreach (string store in new[] { "ios", "gp", "amazon" })
+    foreach (string product in new[] { "full_version", "all_content", "all_level", "no_ads" })
+        typeof(LaunchManager).GetField(store + "_" + product).SetValue(launch, store + "." + product);
 
 Host.Run(6f);
 
