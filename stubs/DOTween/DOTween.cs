@@ -76,7 +76,7 @@ namespace DG.Tweening
                 case Ease.InCubic: return t * t * t;
                 case Ease.OutCubic: return u * u * u + 1f;
                 case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 4f * u * u * u + 1f;
-                default: return 1f - u * u;
+                default: return 1f - u * u; // OutQuad, the default
             }
         }
     }
