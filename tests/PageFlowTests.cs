@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class PageFlowTests : World
@@ -86,5 +88,149 @@ public class PageFlowTests : World
         TestPage page = Make("Page", null, typeof(TestPage)).GetComponent<TestPage>();
         Host.Frame();
         Assert.Equal(new[] { "Init False", "Removed False" }, page.calls);
+    }
+
+    /// <summary>The clips AudioManager is playing (named by their path's last part).</summary>
+    static string[] Playing()
+    {
+        return AudioManager.Instance.GetComponents<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).ToArray();
+    }
+
+    /// <summary>A click on a sprite, as SpriteLayerInputManager sends it to the HomePageUIController.</summary>
+    static void Click(Component receiver, string sprite)
+    {
+        GameObject go = GameObject.Find(sprite);
+        receiver.SendMessage("OnClick", new SpriteLayerInputManager.TouchEvent { pressObject = go, pointerOnObject = go });
+    }
+
+    /// <summary>Registers the home scene (as it holds what the scripts look up) and loads it.</summary>
+    static void Home()
+    {
+        Prefabs.Register();
+        Host.AddScene("HomePage", () =>
+        {
+            Transform canvas = Prefabs.Canvas().transform;
+            var ui = Make("UI", canvas, typeof(HomePageUIController)).GetComponent<HomePageUIController>();
+            Make("HomePageManager", null, typeof(HomePageManager)).GetComponent<HomePageManager>().uiController = ui;
+            ui.btnShop = (RectTransform)Make("Shop", canvas, typeof(RectTransform)).transform;
+            ui.btnSound = (RectTransform)Make("Sound", canvas, typeof(RectTransform), typeof(Toggle)).transform;
+            ui.btnPrivacy = (RectTransform)Make("Privacy", canvas, typeof(RectTransform)).transform;
+            ui.btnRateus = (RectTransform)Make("Rateus", canvas, typeof(RectTransform)).transform;
+            ui.btnPlay = Make("playbutton", null, typeof(BoxCollider2D)).GetComponent<Collider2D>();
+            ui.btnPlay.enabled = false;
+            Paths(ui.btnPlay.transform, "pb_3/pb_3");
+            Make("logo", null, typeof(BoxCollider2D));
+            Paths(Make("Play", canvas, typeof(RectTransform), typeof(Button), typeof(HomePagePlayButtonController)).transform, "ButtonPlay");
+        });
+        Loading.Create("HomePage", 0f);
+        Host.Frame();
+    }
+
+    [Fact]
+    public void HomeRevealsItsButtonsWithTheTitleMusicAndTheSoundToggleMutes()
+    {
+        PlayerPrefs.SetInt("audio", 0);
+        Home();
+        Host.Run(0.1f);
+        var ui = Object.FindObjectOfType<HomePageUIController>();
+        Assert.Equal(new KeyValuePair<string, bool>("dailycare1.0_home", true), ModuleManager.Instance.entered.Single());
+        Assert.Equal(new Vector2(0, 200), ui.btnSound.anchoredPosition);
+        Host.Run(5.8f);
+        Assert.DoesNotContain("title", Playing());
+        Host.Run(0.8f);
+        Assert.Contains("title", Playing());
+        Assert.All(new[] { ui.btnShop, ui.btnSound, ui.btnPrivacy, ui.btnRateus }, b => Assert.Equal(Vector2.zero, b.anchoredPosition));
+        Assert.True(ui.btnPlay.enabled);
+
+        Click(ui, "logo");
+        Host.Frame();
+        Assert.Equal(new[] { "show", "title" }, Playing().OrderBy(n => n));
+
+        Toggle sound = ui.btnSound.GetComponent<Toggle>();
+        Assert.True(sound.isOn);
+        sound.isOn = false;
+        Assert.Equal((1, 1f), (PlayerPrefs.GetInt("audio"), AudioListener.volume));
+        sound.isOn = true;
+        Assert.Equal((0, 0f), (PlayerPrefs.GetInt("audio"), AudioListener.volume));
+
+        ui.ShowPrivacy();
+        Assert.Equal("https://www.kidsplay.example/privacy/", Host.openedURLs.Single());
+    }
+
+    [Theory]
+    [InlineData(true, "StoryPage")]
+    [InlineData(false, "Comic1Page")]
+    public void ThePlayButtonsLeadToTheirScenes(bool sprite, string scene)
+    {
+        Home();
+        Host.Run(7f);
+        if (sprite) Click(Object.FindObjectOfType<HomePageUIController>(), "playbutton");
+        else Object.FindObjectOfType<HomePagePlayButtonController>().OnPointerClick(new PointerEventData(null));
+        Host.Run(1.55f);
+        Assert.Equal("HomePage", Scene);
+        Host.Run(0.1f);
+        Assert.Equal(scene, Scene);
+    }
+
+    [Fact]
+    public void EscapeOpensOneQuitDialogOnceTheLoadingIsGone()
+    {
+        Home();
+        for (int i = 0; i < 3; i++)
+        {
+            Host.PressKey(KeyCode.Escape);
+            Host.Frame();
+            Assert.Equal(i == 0 ? 0 : 1, GameObject.FindGameObjectWithTag("Canvas").GetComponentsInChildren<ConfirmPopUpController>().Length);
+        }
+        ConfirmPopUpController.instance.OnClickYES();
+        Host.Run(1f);
+        Assert.True(Host.quit);
+    }
+
+    /// <summary>Registers the story scene and a Bath scene that counts its loads, and loads the story.</summary>
+    static StoryPageManager Story(List<string> baths)
+    {
+        Prefabs.Register();
+        Host.AddScene("Bath", () => baths.Add("Bath"));
+        Host.AddScene("StoryPage", () =>
+        {
+            var story = Make("Story", null, typeof(StoryPageManager)).GetComponent<StoryPageManager>();
+            story.anim = Make("anim", null).transform;
+            Make("baby", story.anim, typeof(Animator));
+            story.skipBtn = Make("Skip", null, typeof(RectTransform), typeof(Button)).GetComponent<Button>();
+        });
+        Loading.Create("StoryPage", 0f);
+        Host.Run(0.1f);
+        return Object.FindObjectOfType<StoryPageManager>();
+    }
+
+    [Fact]
+    public void TheStoryPlaysItsVoiceOverThenLeadsToBath()
+    {
+        var baths = new List<string>();
+        Story(baths);
+        var heard = new List<string>();
+        for (int i = 0; i < 60 * 16; i++)
+        {
+            Host.Frame();
+            heard.AddRange(Playing().Where(n => n.StartsWith("story") && !heard.Contains(n)));
+        }
+        Assert.Equal(new[] { "story 1", "story 2", "story 3" }, heard);
+        Assert.Equal("Bath", Scene);
+        Assert.Single(baths);
+    }
+
+    [Fact]
+    public void SkipLeadsToBathAtOnceAndOnlyOnce()
+    {
+        var baths = new List<string>();
+        StoryPageManager story = Story(baths);
+        Host.Run(4.5f);
+        Assert.True(story.skipBtn.enabled);
+        story.OnClickSkip();
+        Host.Run(0.1f);
+        Assert.Equal("Bath", Scene);
+        Host.Run(15f);
+        Assert.Single(baths);
     }
 }
