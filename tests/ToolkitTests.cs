@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class ToolkitTests : World
@@ -19,7 +20,7 @@ public class ToolkitTests : World
     }
 
     [Fact]
-    public void WipeToolReportsRescaledAverageAndSwapsSprites()
+    public void WipeToolReportsTheRescaledAverageThenCompletesOnce()
     {
         Prefabs.Camera();
         GameObject[] dirt = { Painter(-1), Painter(1) };
@@ -49,6 +50,15 @@ public class ToolkitTests : World
             Assert.InRange(first, 0.2f, 0.6f);
             Assert.Equal(0f, dirt[1].GetComponent<PaintCompleteChecker>().Progress);
             Assert.Equal(first / 2 * 100 / 80, reports[reports.Count - 1], 4);
+
+            int completes = 0;
+            tool.onComplete = () => completes++;
+            Drag(go.transform.position, new Vector3(2, 0, 0));
+            Assert.Equal((1, 1f), (completes, reports[reports.Count - 1]));
+            Assert.True(reports[reports.Count - 2] < 1);
+            Assert.All(dirt, d => Assert.False(d));
+            Assert.False(go.GetComponent<SpriteDrag>());
+            Assert.True(go.transform.position.x < 2);
         }
         finally
         {
@@ -80,5 +90,34 @@ public class ToolkitTests : World
             go.GetComponent<UGUIDrag>().OnDrag(new PointerEventData(null) { position = cases[i, 2] });
             Assert.Equal((Vector3)cases[i, 3], go.transform.position);
         }
+    }
+
+    [Fact]
+    public void ATapOnTheLogoReachesTheHomePageWhichBouncesItWithItsColliderOff()
+    {
+        Prefabs.Camera();
+        var ui = Make("UI", null, typeof(HomePageUIController)).GetComponent<HomePageUIController>();
+        var buttons = new RectTransform[4];
+        for (int i = 0; i < 4; i++) buttons[i] = (RectTransform)Make("button", null, typeof(RectTransform), typeof(Toggle)).transform;
+        (ui.btnShop, ui.btnSound, ui.btnPrivacy, ui.btnRateus) = (buttons[0], buttons[1], buttons[2], buttons[3]);
+        ui.btnPlay = Make("playbutton", null, typeof(BoxCollider2D)).GetComponent<Collider2D>();
+        ui.btnPlay.enabled = false;
+        Make("input", null, typeof(SpriteLayerInputManager)).GetComponent<SpriteLayerInputManager>().receivers = new[] { ui.gameObject };
+        GameObject logo = Make("logo", null, typeof(BoxCollider2D));
+        logo.transform.position = new Vector3(2, 1, 0);
+        Host.Frame();
+
+        Pointer(logo.transform.position, true);
+        Pointer(logo.transform.position + Vector3.right * 0.2f, true);
+        Assert.True(logo.GetComponent<Collider2D>().enabled);
+        Pointer(logo.transform.position, false);
+        Assert.False(logo.GetComponent<Collider2D>().enabled);
+        Host.Frame();
+        Assert.NotEqual(Vector3.one, logo.transform.localScale);
+        // Mid-bounce the logo cannot be hit: a tap there reaches nothing (the page would throw on a null object).
+        Tap(logo.transform.position);
+        Host.Run(0.5f);
+        Assert.True(logo.GetComponent<Collider2D>().enabled);
+        Assert.Equal(Vector3.one, logo.transform.localScale);
     }
 }
