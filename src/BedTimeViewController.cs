@@ -292,7 +292,7 @@ public class BedTimeViewController : MonoBehaviour
             s.Append(toy.transform.DOScale(new Vector3(scale, scale, 1), 0.1f));
             s.Play();
             if (playSound)
-                AudioManager.Instance.PlayMusic("Tools/squeak");
+                AudioManager.Instance.PlaySoundEffect("Tools/squeak");
         }
     }
 
