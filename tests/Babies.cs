@@ -98,7 +98,6 @@ public abstract class Babies : World
     protected void IconBar(MonoBehaviour ui, string field, Action<RectTransform> show, UnityAction<GameObject> change, params string[] ids)
     {
         RectTransform bar = Rect(field, ui.transform);
-        bar.sizeDelta = new Vector2(900, 120);
         Set(ui, field, bar);
         m_bars[field] = bar;
         Icon(field, m_firstBar, go => show(bar));
@@ -126,10 +125,18 @@ public abstract class Babies : World
         Host.Run(0.7f);
     }
 
-    protected static void Press(Button button)
+    protected static float FinishX(MonoBehaviour ui)
     {
-        Assert.True(button.enabled, button.name + " is not clickable");
-        button.onClick.Invoke();
+        return ((RectTransform)ui.transform.Find("Finish")).anchoredPosition.x;
+    }
+
+    /// <summary>Presses the finish button, which must have slid in and be clickable.</summary>
+    protected static void PressFinish(MonoBehaviour ui)
+    {
+        var finish = ui.transform.Find("Finish").GetComponent<Button>();
+        Assert.Equal(-60, FinishX(ui), 2);
+        Assert.True(finish.enabled);
+        finish.onClick.Invoke();
     }
 
     /// <summary>Closes the task tip with its button, and waits for it to go and what it starts to come.</summary>

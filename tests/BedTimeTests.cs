@@ -95,7 +95,6 @@ public class BedTimeTests : Babies
     {
         BodyPart boy = Baby("boy(Clone)", null), girl = Baby("girl(Clone)", null);
         boy.ChangeBoyCloth("1");
-        boy.ChangeBoyShoe("1");
         girl.ChangeGirlOnepiece("1");
         boy.gameObject.SetActive(false);
         girl.gameObject.SetActive(false);
@@ -113,7 +112,7 @@ public class BedTimeTests : Babies
         Assert.True(zone.GetComponentInParent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(crying));
     }
 
-    /// <summary>Drags the diaper onto the crying baby; the view returns to the bedroom.</summary>
+    /// <summary>Waits for the diaper to come in and drags it onto the baby, who is then happy.</summary>
     void ChangeDiaper(Transform baby, string happy)
     {
         Host.Run(4.1f);
@@ -139,13 +138,17 @@ public class BedTimeTests : Babies
         Assert.Same(BasePageManager.cacheSprite["BedTime/Blanket/blanket1_1.png"], view.blanket.GetComponent<SpriteDistanceTool>().usedSprite);
         CloseTip(Tip);
 
+        var blanket = view.blanket.GetComponent<Collider2D>();
+        Assert.False(blanket.enabled);
         foreach (BoneIK ik in view.iKs) DragPiece(ik.targetIK);
         Host.Run(1.5f);
         Assert.True(view.iKs.All(ik => !ik));
+        Assert.True(blanket.enabled);
+        Assert.Equal(60, FinishX(ui));
         DragPiece(view.blanket);
         float covered = Time.time;
         Host.Run(1.5f);
-        Assert.True(ui.buttonFinish.enabled);
+        Assert.Equal(-60, FinishX(ui), 2);
 
         var looks = new (string, SpriteRenderer, string)[] {
             ("bedIcons", view.bed, "BedTime/Bed/bed_2.png"), ("pillowIcons", view.pillow, "BedTime/Pillow/pillow_2.png"),
@@ -159,7 +162,7 @@ public class BedTimeTests : Babies
         AwaitCry(covered, view.girlClickZone, "girlbaby_diapers_crying");
         view.OnClickBaby(false);
         ChangeDiaper(diaper.girl, "girlbaby_diapers_happyclean");
-        float back = Time.time;
+        float back = Time.time; // BackView has just run
         Host.Run(3.1f);
         Assert.Equal(0, page.container.localPosition.x, 2);
         AwaitCry(back, view.boyClickZone, "boybaby_diapers_crying");
@@ -167,12 +170,12 @@ public class BedTimeTests : Babies
         ChangeDiaper(diaper.boy, "boybaby_diapers_happyclean");
         Host.Run(3.1f);
 
-        Press(ui.buttonFinish);
+        PressFinish(ui);
         var rateUs = Object.FindObjectOfType<RateUsPopUp>();
         Assert.Equal(1, PlayerPrefs.GetInt("RateusTime"));
         rateUs.OnClickClose();
         Host.Run(1);
-        Press(ui.buttonFinish);
+        PressFinish(ui);
         Host.Run(3);
         Assert.Equal("Bath", SceneManager.GetActiveScene().name);
     }

@@ -6,7 +6,6 @@ using Xunit;
 public class DressupTests : Babies
 {
     const string Tip = "Task 3 Style the babies~Make them happy.";
-    DressupManager page;
     DressupUIController ui;
     DressupViewController view;
 
@@ -14,7 +13,7 @@ public class DressupTests : Babies
     void Build()
     {
         NewScene();
-        page = scene.AddComponent<DressupManager>();
+        var page = scene.AddComponent<DressupManager>();
         view = page.viewController = Make("View", scene.transform).AddComponent<DressupViewController>();
         ui = page.uiController = Make("UI", canvas.transform).AddComponent<DressupUIController>();
         view.boy = Baby("boy", view.transform, "boybaby_breath");
@@ -44,10 +43,9 @@ public class DressupTests : Babies
         UnlockManager.instance.SaveUnlockAllLevel();
         Build();
         Host.Run(1);
-        var finish = (RectTransform)ui.buttonFinish.transform;
+        Assert.Equal(60, FinishX(ui));
         Assert.Equal(-210, ui.uiBar.anchoredPosition.y);
         CloseTip(Tip);
-        Assert.Equal(-60, finish.anchoredPosition.x, 2);
         Assert.Equal(0, ui.uiBar.anchoredPosition.y, 2);
 
         Choose("boyBodyIcons", "1");
@@ -56,12 +54,12 @@ public class DressupTests : Babies
         Assert.True(view.boyParticles.Find("ClothParticle").GetComponent<ParticleSystem>().isPlaying);
         Choose("boyShoeIcons", "1");
         Worn(view.boy.shoeR, "Dressup/Boy/Shoe/shoes_1_l.png");
-        Choose("boyShoeIcons", "2");
+        Choose("boyShoeIcons", "2"); // no image ships for these shoes
         Assert.False(view.boy.shoeL.sprite || view.boy.shoeR.sprite);
         Choose("girlDressIcons", "1");
         Worn(view.girl.oneBody, "Dressup/Girl/One/dress1_body.png");
 
-        Press(ui.buttonFinish);
+        PressFinish(ui);
         Host.Run(3);
         Assert.Equal("BedTime", SceneManager.GetActiveScene().name);
         Assert.False(view);
