@@ -1223,7 +1223,7 @@ public class FeedViewController : MonoBehaviour
             bottle.GetComponent<SpriteDrag>().OnDragAction += DragBottleToBowlCheck;
         };
         _needDragCheck = true;
-        // State 0 starts the gesture at the girl bottle. States 1 and 2 start it at the bottle
+        // State 0 starts the gesture at the boy bottle. States 1 and 2 start it at the bottle
         // that is left.
         Vector3 endPos = Vector3.zero;
         switch (_currentStatue)
@@ -1231,7 +1231,7 @@ public class FeedViewController : MonoBehaviour
             case 0:
                 EnableCheck(_boyBottle);
                 EnableCheck(_girlBottle);
-                endPos = _girlBottle.position;
+                endPos = _boyBottle.position;
                 break;
             case 1:
                 _girlBottle.GetComponent<BoxCollider2D>().enabled = true;
@@ -1335,6 +1335,7 @@ public class FeedViewController : MonoBehaviour
         if (_currentStatue != 1 && drag.transform.name.CompareTo("Boy") == 0)
         {
             dis = drag.transform.position - _boyMousePos;
+            dis.z = 0;
             if (dis.sqrMagnitude < DISTANCE_CHECK)
             {
                 DrinkMilk(drag.transform, true);
@@ -2082,8 +2083,7 @@ public class FeedViewController : MonoBehaviour
         }
         if (_currentStatue != 2)
         {
-            // The girl cup uses a squared radius of 1, while the boy cup uses DISTANCE_CHECK.
-            if ((bottle.transform.position - _girlCupPourPos.position).sqrMagnitude < 1)
+            if ((bottle.transform.position - _girlCupPourPos.position).sqrMagnitude < DISTANCE_CHECK)
             {
                 bottle.enabled = false;
                 PouringJuiceToCup(bottle.transform, false);
