@@ -3,7 +3,8 @@
 // in the Inspector: OnDown on a press, OnMove on each frame the held pointer moved, OnUp on the
 // release and then OnClick when the release is over the object pressed. Each message carries its
 // own TouchEvent (receivers may keep it); the objects are null over empty space, and position is
-// the pointer in world space.
+// the pointer in world space. A press that a SpriteDrag on the object pressed takes for a drag is
+// the drag's and no touch.
 using UnityEngine;
 
 public class SpriteLayerInputManager : MonoBehaviour
@@ -25,9 +26,11 @@ public class SpriteLayerInputManager : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
+            TouchEvent evt = Touch();
+            SpriteDrag drag = evt.pointerOnObject ? evt.pointerOnObject.GetComponent<SpriteDrag>() : null;
+            if (drag && drag.isActiveAndEnabled && drag.canDrag) return;
             m_pressed = true;
             m_lastPointer = Input.mousePosition;
-            TouchEvent evt = Touch();
             m_pressObject = evt.pressObject = evt.pointerOnObject;
             SpriteTouch.Send(receivers, "OnDown", evt);
         }
