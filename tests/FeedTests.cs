@@ -66,12 +66,14 @@ public class FeedTests : FeedScene
         {
             Transform[] bottles = PrepareMilk();
             Transform bowl = Milk("Bowl");
+            // Hot water into the bowl; then the hand shows the boy's bottle into it first.
             Move(Milk("Kettle"), bowl.Find("PourPos").position, 0);
             RunUntil(() => HandShown);
             Assert.InRange((view.Find("hand").position - bottles[0].position).magnitude, 0, 0.1f);
             foreach (Transform b in bottles)
             {
                 Vector3 slot = b.position;
+                // It warms until the hand says "take it out", while the milk is just right.
                 Move(b, bowl.position, 0);
                 RunUntil(() => HandShown);
                 Assert.InRange(Temperature, 0.4f, 0.61f);
@@ -80,6 +82,7 @@ public class FeedTests : FeedScene
             }
             Host.Run(3);
             Assert.Equal(Step.FeedBaby, feed.CurrentStep);
+            // Each baby drinks, or refuses: either way it is fed; then "another food?".
             Move(bottles[0], boy.Find("MousePos").position, 1);
             Move(bottles[1], girl.Find("MousePos").position, 5);
             if (another)
@@ -107,6 +110,7 @@ public class FeedTests : FeedScene
         Vector3 slot = bottle.position;
         Move(Milk("Kettle"), bowl.Find("PourPos").position, 8);
         Move(bottle, bowl.position, 0);
+        // Left in past 0.61: "too hot", and the boil starts again from cold.
         RunUntil(() => GameTipAlertPopController.instance != null);
         Assert.True(Temperature > 0.61f);
         GameTipAlertPopController.instance.OnClickClose();
@@ -170,12 +174,13 @@ public class FeedTests : FeedScene
         TapOn(lid, 2.5f);
         Assert.Equal(Step.ChooseFruit, feed.CurrentStep);
         Move(Juice("Fruit/apple/apple"), top.position, 1.5f);
-        TapOn(lid, 0.5f);
+        TapOn(lid, 0.5f); // the first touch shows how the lid goes back
         Move(lid, top.position, 2.5f);
         Assert.Equal(Step.MakeJuice, feed.CurrentStep);
         RunMachine(Juice("Mixer/Switch"), FeedManager.FRUIT_MIX_TIME, Step.GetJuice);
 
         Transform bottle = Juice("WaterBottle"), girlCup = Juice("Cup/Girl");
+        // Held 0.95 above the girl's cup, outside the catch radius sqrt(0.8) every cup uses: no pour.
         Move(bottle, girlCup.Find("PourPos").position + Vector3.up * 0.95f, 1.5f);
         Assert.False(Shown(girlCup.Find("juice")));
         Move(bottle, girlCup.Find("PourPos").position, 6);
@@ -196,10 +201,12 @@ public class FeedTests : FeedScene
         TapOn(Gruel("vegetable/carrot/food"), 2.5f);
         Assert.Equal(Step.Cook, feed.CurrentStep);
         Transform spatula = Gruel("Spatula"), pot = Gruel("PotAndHeater"), mixer = Gruel("Mixer");
+        // The spatula's tip takes the chosen vegetable into the pot; the heater then cooks it.
         Move(spatula, spatula.position + Gruel("carrot(Clone)").position - spatula.Find("tip").position, 1.5f);
         Move(spatula, pot.Find("SpatulaPos").position, 1.5f);
         RunMachine(pot.Find("Heater/HeaterSwitch"), FeedManager.COOKING_TIME, Step.PutInMixer);
 
+        // Lid off, the cooked food from the pot into the mixer, lid back on; the mixer mixes it.
         TapOn(mixer.Find("lid"), 3);
         Move(spatula, pot.Find("SpatulaPos2").position, 3.5f);
         Move(spatula, mixer.Find("SpatulaPos").position, 1.5f);
