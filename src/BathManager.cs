@@ -200,9 +200,7 @@ public class BathManager : GamePageManager
         // used to reach the green band.
         _currentTemperature = -1;
         _speed = 0;
-        // This acceleration is ten times the field's initial value, so every temperature round
-        // runs with the faster ramp.
-        _acceleration = 0.0005f;
+        _acceleration = 0.00005f;
         _needResetSpeed = false;
         UIController.SetTemperature(_currentTemperature);
         UIController.SetScale(0);
@@ -625,8 +623,8 @@ public class BathManager : GamePageManager
                 _speed = 0;
                 _needResetSpeed = false;
             }
-            // Speed rises by the acceleration each frame and is capped at MAX_SPEED; with 0.0005
-            // the cap of 0.005 is reached in 10 frames.
+            // Speed rises by the acceleration each frame and is capped at MAX_SPEED; with 0.00005
+            // the cap of 0.005 is reached in 100 frames.
             _speed += _acceleration;
             _speed = _speed > MAX_SPEED ? MAX_SPEED : _speed;
             if (_currentTapState == TapState.Hot)

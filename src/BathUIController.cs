@@ -582,9 +582,7 @@ public class BathUIController : MonoBehaviour {
             }
         }
 
-        // This leaves the toy group able to have no selection afterwards, unlike the tub and
-        // blanket groups.
-        toggleGroup.allowSwitchOff = true;
+        toggleGroup.allowSwitchOff = false;
     }
 
     public void ResetBlanketIcons()
