@@ -34,13 +34,14 @@ public abstract class BathScene : World
 
     void BuildView(BathViewController v, GameObject page)
     {
-        Place(view, "ZoomZone/Tub 0 -1", "ZoomZone/Tub/hot_halter/switch -2 1", "ZoomZone/Tub/cold_halter/switch 2 1",
+        Place(view, "ZoomZone/Tub 0 -1", "ZoomZone/Tub/hot_halter -2 1", "ZoomZone/Tub/cold_halter 2 1",
             "ZoomZone/Tub/bathtub/bathtub_toy 1.8 0.3", "ZoomZone/Tub/waterPos 0 -0.9", "ZoomZone/Blanket 6 0",
             "ZoomZone/Blanket/dealedPos -2.2 -0.5", "ZoomZone/Character/Boy -3 6", "ZoomZone/Character/Girl 3 6",
             "ZoomZone/Character/BoyPos -0.7 -1", "ZoomZone/Character/GirlPos 0.7 -1", "ZoneBedPos1 -6 0", "ZoneBedPos2 -4 0",
             "PackPos/boy -6 0", "PackPos/girl -6 0", "PackPos/2ndboy -4 0", "PackPos/2ndgirl -4 0",
             "Hand/ShowPos 0 -3", "Hand/HidePos 0 -6", "Tools/ShowPos 3.5 -2.5", "Tools/HidePos 7 -2.5");
-        Paths(view, "ZoomInfo", "Restrict/left", "Restrict/right", "ZoomZone/Arrow", "Tools/Tool");
+        Paths(view, "ZoomZone/Tub/hot_halter/switch", "ZoomZone/Tub/cold_halter/switch", "ZoomZone/Arrow", "ZoomInfo",
+            "Restrict/left", "Restrict/right", "Tools/Tool");
         v.Tub = tub = view.Find("ZoomZone/Tub");
         v.Character = view.Find("ZoomZone/Character");
         v.Tool = tools = view.Find("Tools/Tool");
@@ -58,10 +59,8 @@ public abstract class BathScene : World
         boy = Baby(v.Character, "Boy");
         girl = Baby(v.Character, "Girl");
 
-        Transform hands = Paths(view, "Hand/Hands/hand");
-        Add<SpriteRenderer>(hands, "").sortingOrder = 20;
-        hands = hands.parent;
-        Add<SpriteRenderer>(hands, "").sortingOrder = 20;
+        Transform hands = Paths(view, "Hand/Hands/hand").parent;
+        foreach (Transform t in new[] { hands, hands.Find("hand") }) Add<SpriteRenderer>(t, "").sortingOrder = 20;
         Add<SpriteDrag>(hands, "");
         Box(hands, 1.2f, 0.5f, -0.6f);
         hands.gameObject.SetActive(false);

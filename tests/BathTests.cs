@@ -1,5 +1,7 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static BathManager.BathStep;
@@ -27,15 +29,15 @@ public class BathTests : BathScene
         Assert.Equal(SetWaterTemperature, bath.CurrentStep);
         CloseTip();
         Turn(true);
-        Turn(FillTub(true));
+        Turn(FillTub(true));    // the water is accepted; the running tap ends the step
         Host.Frame();
         Assert.Equal(ChangeToy, bath.CurrentStep);
         Choose(3, "toy_1");
         Assert.Equal("toy_1", Sprite("bathtub_toy"));
         Assert.Equal(PlaceBaby, bath.CurrentStep);
-        Host.Run(2f);
+        Host.Run(2f);           // the view zooms in, the hands bring the boy
         Carry(boy, "BoyPos");
-        Host.Run(3.5f);
+        Host.Run(3.5f);         // he is set down, the hands bring the girl
         Carry(girl, "GirlPos");
         Host.Run(1.5f);
         Assert.Equal(WashHair, bath.CurrentStep);
@@ -46,13 +48,13 @@ public class BathTests : BathScene
         Wash("bathfoam", "body/body");
         Assert.Equal(WashBubble, bath.CurrentStep);
         Wash("sprinkler", "body/body");
-        Host.Run(3.5f);
+        Host.Run(3.5f);         // the babies laugh, the view turns to the bed
         Assert.Equal(ChangeBlanket, bath.CurrentStep);
         Choose(9, "blanket_2");
         Assert.Equal("xiapian_d_2", blankets.Find("2/blanket/root/xiapian_d/xiapian_d").GetComponent<Renderer>().material.mainTexture.name);
         foreach (Transform baby in new[] { boy, girl })
         {
-            Host.Run(1.5f);
+            Host.Run(1.5f);     // the view zooms in on the tub
             Assert.Equal(TakeBady, bath.CurrentStep);
             Pull(baby);
             Host.Run(1.5f);
@@ -74,12 +76,17 @@ public class BathTests : BathScene
         WipeTub();
     }
 
-    [Fact]
-    public void WaterIsJudgedWhenTheTubIsFull()
+    void PlayToWater()
     {
         StartAndWipe();
         Choose(1, "bathtub_2");
         CloseTip();
+    }
+
+    [Fact]
+    public void WaterIsJudgedWhenTheTubIsFull()
+    {
+        PlayToWater();
         System.Func<bool> steam = () => tub.Find("water/water_d/HotWater").GetComponent<ParticleSystem>().isPlaying;
         Turn(true);
         Host.Run(2f);
@@ -103,6 +110,27 @@ public class BathTests : BathScene
         Turn(hot);
         Host.Frame();
         Assert.Equal(ChangeToy, bath.CurrentStep);
+    }
+
+    [Fact]
+    public void ResetTakesTheToyBackAndStillKeepsOneToyChosen()
+    {
+        PlayToWater();
+        Turn(true);
+        Turn(FillTub(true));
+        Host.Frame();
+        bath.OnClick1stItem(3);
+        Host.Run(1.5f);
+        GameObject icon = GameObject.Find("toy_1");
+        Toggle toggle = icon.GetComponent<Toggle>();
+        toggle.isOn = true;     // the icon's toggle takes the tap too
+        icon.GetComponent<ToolIconButton>().OnPointerClick(new PointerEventData(null));
+        Host.Run(1f);
+        Assert.Equal("toy_1", Sprite("bathtub_toy"));
+        bath.Reset();
+        Assert.False(tub.Find("bathtub/bathtub_toy").GetComponent<SpriteRenderer>().sprite);
+        Assert.False(toggle.isOn);
+        Assert.False(toggle.group.allowSwitchOff);
     }
 
     [Fact]

@@ -1,7 +1,8 @@
 // Replacement for the sprite toolkit's SpriteRemoveBubbleTool: while the SpriteDrag on this object
 // drags, the bubbles of bubbleTool within radius (world units) of the drag's point (its triggerPos,
 // else its target) are removed; each move that removes some calls onProgress with the fraction of
-// the bubbles gone, then onComplete when none is left.
+// the bubbles gone, or onComplete instead when none is left (the game ends its step on either: a
+// full bar, or the rinse done).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,7 +38,10 @@ public class SpriteRemoveBubbleTool : MonoBehaviour
             if (!bubble || !bubble.activeSelf) gone++;
         }
         if (!removed) return;
-        if (onProgress != null) onProgress(gone / (float)bubbles.Count);
-        if (gone == bubbles.Count && onComplete != null) onComplete();
+        if (gone < bubbles.Count)
+        {
+            if (onProgress != null) onProgress(gone / (float)bubbles.Count);
+        }
+        else if (onComplete != null) onComplete();
     }
 }
