@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 using Shop = IapPopUp.IapShopType;
@@ -155,5 +156,115 @@ public class PurchasePopupTests : World
         Assert.Equal(UnlockManager.Level1, Object.FindObjectOfType<Loading>().nextScene);
         Host.Frame();
         Assert.False(map);
+    }
+
+    /// <summary>Two clicks, the second during the close: one answer, the first click's, only after the ~0.6 s close.</summary>
+    static void AnswersOnceAfterTheClose(MonoBehaviour pop, Action first, Action second, Func<int> answers)
+    {
+        Assert.Same(GameObject.FindGameObjectWithTag("Canvas").transform, pop.transform.parent);
+        int before = answers();
+        Host.Run(1f);
+        first();
+        Host.Run(0.1f);
+        second();
+        Host.Run(0.4f);
+        Assert.Equal(before, answers());
+        Host.Run(0.2f);
+        Assert.Equal(before + 1, answers());
+        Assert.False(pop);
+    }
+
+    [Fact]
+    public void PopUpsAnswerOnceOnlyAfterTheirCloseAnimation()
+    {
+        var answers = new List<bool>();
+        foreach (bool yes in new[] { true, false })
+        {
+            ConfirmPopUpController confirm = ConfirmPopUpController.CreateAlert();
+            confirm.Show(yes ? "Quit?" : "", answers.Add);
+            Assert.Equal(yes ? "Quit?" : "prefab text", confirm.txtInfo.text);
+            AnswersOnceAfterTheClose(confirm, yes ? confirm.OnClickYES : (Action)confirm.OnClickNO, yes ? confirm.OnClickNO : (Action)confirm.OnClickYES, () => answers.Count);
+            Assert.Null(ConfirmPopUpController.instance);
+
+            BackMapAlertPopController back = BackMapAlertPopController.CreateAlert();
+            back.Show(answers.Add);
+            AnswersOnceAfterTheClose(back, yes ? back.OnClickYES : (Action)back.OnClickNO, yes ? back.OnClickNO : (Action)back.OnClickYES, () => answers.Count);
+        }
+        Assert.Equal(new[] { true, true, false, false }, answers);
+
+        int closed = 0;
+        GameTipAlertPopController tip = GameTipAlertPopController.CreateAlert();
+        tip.Show("Task 1", 40, () => closed++);
+        Assert.Equal(("Task 1", 40), (tip.word.text, tip.word.fontSize));
+        AnswersOnceAfterTheClose(tip, tip.OnClickClose, tip.OnClickClose, () => closed);
+        Assert.Null(GameTipAlertPopController.instance);
+    }
+
+    [Fact]
+    public void CommonButtonsPhotoMapAndHomeOnlyAfterYes()
+    {
+        var buttons = Make("buttons", m_canvas.transform, typeof(CommUIButtonController)).GetComponent<CommUIButtonController>();
+        buttons.OnClickCameraButton();
+        Assert.Equal(Vector3.one, m_canvas.transform.Find("PhotoPopUp(Clone)").localScale);
+        buttons.OnClickMapButton();
+        Assert.Same(m_canvas.transform, Object.FindObjectOfType<LevelSelectPopup>().transform.parent);
+
+        foreach (bool yes in new[] { false, true })
+        {
+            buttons.OnClickHomeButton();
+            BackMapAlertPopController alert = Object.FindObjectOfType<BackMapAlertPopController>();
+            Host.Run(1f);
+            (yes ? (Action)alert.OnClickYES : alert.OnClickNO)();
+            Host.Run(1f);
+            Assert.Equal(yes ? "HomePage" : "", SceneManager.GetActiveScene().name);
+        }
+    }
+
+    /// <summary>Loads Dressup (its page needs no views but the bars until the task tip closes); true if the task tip came up.</summary>
+    static bool EnterDressup()
+    {
+        SceneManager.LoadScene(UnlockManager.Level3);
+        Host.Run(0.2f);
+        return GameTipAlertPopController.instance != null;
+    }
+
+    [Fact]
+    public void DressupStartsOnlyOnceUnlockedAndAsksForARatingAtTheSixthStart()
+    {
+        Host.AddScene(UnlockManager.Level3, () =>
+        {
+            Prefabs.Canvas();
+            var page = new GameObject("Dressup");
+            page.SetActive(false);
+            var ui = page.AddComponent<DressupUIController>();
+            ui.firstIconBar = ui.secondIconBar = ui.girlBodyIcons = ui.girlDressIcons = ui.girlHipIcons = ui.girlShoeIcons =
+                ui.boyBodyIcons = ui.boyDressIcons = ui.boyShoeIcons = ui.boyHipIcons = (RectTransform)Make("bar", page.transform, typeof(RectTransform)).transform;
+            page.AddComponent<DressupManager>().uiController = ui;
+            page.SetActive(true);
+        });
+        PlayerPrefs.SetInt("RateusTime", 4);
+        Assert.False(EnterDressup());
+        PluginManager.Instance.SetProductPaid(UnlockManager.all_level);
+        Offer("IapPopUp", Shop.Full_Level).OnClickBuy();
+        Host.Frame();
+        Assert.NotNull(GameTipAlertPopController.instance);
+        Assert.True(EnterDressup());
+        Assert.Equal(6, PlayerPrefs.GetInt("RateusTime"));
+
+        foreach (bool rate in new[] { false, true })
+        {
+            PlayerPrefs.SetInt("RateusTime", 6);
+            Assert.False(EnterDressup());
+            Assert.Equal(1, PlayerPrefs.GetInt("RateusTime"));
+            RateUsPopUp pop = Object.FindObjectOfType<RateUsPopUp>();
+            (rate ? (Action)pop.OnClickRate : pop.OnClickClose)();
+            Host.Frame();
+            Assert.False(pop);
+            Assert.NotNull(GameTipAlertPopController.instance);
+            Assert.Equal(rate, UnlockManager.instance.GetRateused());
+        }
+        PlayerPrefs.SetInt("RateusTime", 6);
+        Assert.True(EnterDressup());
+        Assert.Null(Object.FindObjectOfType<RateUsPopUp>());
     }
 }
