@@ -138,6 +138,7 @@ public class BedTimeTests : Babies
         Assert.Same(BasePageManager.cacheSprite["BedTime/Blanket/blanket1_1.png"], view.blanket.GetComponent<SpriteDistanceTool>().usedSprite);
         CloseTip(Tip);
 
+        // The ten pieces into place, then the blanket over the babies.
         var blanket = view.blanket.GetComponent<Collider2D>();
         Assert.False(blanket.enabled);
         foreach (BoneIK ik in view.iKs) DragPiece(ik.targetIK);
@@ -150,6 +151,7 @@ public class BedTimeTests : Babies
         Host.Run(1.5f);
         Assert.Equal(-60, FinishX(ui), 2);
 
+        // A new bed, pillow, toy and blanket while they fall asleep.
         var looks = new (string, SpriteRenderer, string)[] {
             ("bedIcons", view.bed, "BedTime/Bed/bed_2.png"), ("pillowIcons", view.pillow, "BedTime/Pillow/pillow_2.png"),
             ("bedToyIcons", view.toy, "BedTime/Toy/toy2.png"), ("blanketIcons", view.blanket, "BedTime/Blanket/blanket1_2.png") };
@@ -159,6 +161,7 @@ public class BedTimeTests : Babies
             Worn(sprite, path);
         }
 
+        // The girl cries first, then the boy; each gets a clean diaper.
         AwaitCry(covered, view.girlClickZone, "girlbaby_diapers_crying");
         view.OnClickBaby(false);
         ChangeDiaper(diaper.girl, "girlbaby_diapers_happyclean");
@@ -170,6 +173,7 @@ public class BedTimeTests : Babies
         ChangeDiaper(diaper.boy, "boybaby_diapers_happyclean");
         Host.Run(3.1f);
 
+        // The first finish asks for a rating; the next goes to Bath.
         PressFinish(ui);
         var rateUs = Object.FindObjectOfType<RateUsPopUp>();
         Assert.Equal(1, PlayerPrefs.GetInt("RateusTime"));

@@ -48,6 +48,7 @@ public class DressupTests : Babies
         CloseTip(Tip);
         Assert.Equal(0, ui.uiBar.anchoredPosition.y, 2);
 
+        // A top and shoes for the boy, a dress for the girl.
         Choose("boyBodyIcons", "1");
         Worn(view.boy.body, "Dressup/Boy/Body/top_1_body.png");
         Worn(view.boy.armR, "Dressup/Boy/Body/top_1_arm_r.png");
@@ -59,6 +60,7 @@ public class DressupTests : Babies
         Choose("girlDressIcons", "1");
         Worn(view.girl.oneBody, "Dressup/Girl/One/dress1_body.png");
 
+        // Finish: the outfits go along, hidden, to BedTime.
         PressFinish(ui);
         Host.Run(3);
         Assert.Equal("BedTime", SceneManager.GetActiveScene().name);
