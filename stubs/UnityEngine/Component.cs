@@ -20,14 +20,12 @@ namespace UnityEngine
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-        public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
@@ -73,25 +71,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)GetType().GetMethod(methodName, Host.AnyInstance).Invoke(this, null));
-        }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-        public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, routine); }
-
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time)
         {
-            Host.Later(time, () => { if (this) Host.Call(this, methodName, null); }, this, methodName);
+            Host.Later(time, () => { if (this) Host.Call(this, methodName, null); }, this);
         }
-
-        public void CancelInvoke() { Host.CancelLater(this, null); }
-
-        public void CancelInvoke(string methodName) { Host.CancelLater(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject, SendMessage and the object look-ups (Find, tags).
+// Stand-in for the Unity engine: GameObject, SendMessage and the look-ups by name and tag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,8 +17,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public bool activeSelf { get; internal set; } = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, typeof(Transform), false) { }
 
@@ -53,7 +51,6 @@ namespace UnityEngine
             else if (was && !activeInHierarchy) Host.Deactivate(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -131,30 +128,10 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            if (name.StartsWith("/"))
-            {
-                string[] parts = name.Substring(1).Split(new[] { '/' }, 2);
-                GameObject root = Host.AllObjects().FirstOrDefault(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy);
-                if (root == null || parts.Length == 1) return root;
-                Transform t = root.transform.Find(parts[1]);
-                return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-            }
-            foreach (GameObject go in Host.AllObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                if (go.name == name) return go;
-                if (name.Contains("/"))
-                {
-                    Transform t = go.transform.Find(name);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            }
-            return null;
+            return Host.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
 
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject FindWithTag(string tag)
+        public static GameObject FindGameObjectWithTag(string tag)
         {
             return Host.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }

@@ -44,7 +44,7 @@ namespace UnityEngine
         public static Vector3 pointer;
         public static bool pointerHeld;
 
-        class Timer { public double due; public Action action; public MonoBehaviour owner; public string name; }
+        class Timer { public double due; public Action action; public MonoBehaviour owner; }
 
         /// <summary>Starts a clean world: no objects, time 0, PlayerPrefs read from the given folder, empty tables.</summary>
         public static void Reset(string persistentDataPath)
@@ -153,14 +153,14 @@ namespace UnityEngine
             Console.Error.WriteLine(e);
         }
 
-        internal static void Later(float delay, Action action, MonoBehaviour owner = null, string name = null)
+        internal static void Later(float delay, Action action, MonoBehaviour owner = null)
         {
-            timers.Add(new Timer { due = time + delay, action = action, owner = owner, name = name });
+            timers.Add(new Timer { due = time + delay, action = action, owner = owner });
         }
 
-        internal static void CancelLater(MonoBehaviour owner, string name)
+        internal static void CancelLater(MonoBehaviour owner)
         {
-            timers.RemoveAll(t => t.owner == (object)owner && (name == null || t.name == name));
+            timers.RemoveAll(t => t.owner == (object)owner);
         }
 
         static MethodInfo Find(Type type, string name, int args)
@@ -223,7 +223,7 @@ namespace UnityEngine
             {
                 if (!(c is MonoBehaviour mb)) continue;
                 if (mb.enabledCalled) Disable(mb);
-                StopCoroutines(mb, null);
+                StopCoroutines(mb);
             }
             foreach (Transform child in go.transform.children.ToArray()) Deactivate(child.gameObject);
         }
@@ -245,8 +245,8 @@ namespace UnityEngine
                 {
                     if (mb.enabledCalled) Disable(mb);
                     if (mb.awoken) Invoke(mb, "OnDestroy", null);
-                    StopCoroutines(mb, null);
-                    CancelLater(mb, null);
+                    StopCoroutines(mb);
+                    CancelLater(mb);
                 }
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
@@ -261,8 +261,8 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed)
                 {
                     Invoke(mb, "OnDestroy", null);
-                    StopCoroutines(mb, null);
-                    CancelLater(mb, null);
+                    StopCoroutines(mb);
+                    CancelLater(mb);
                 }
                 c.destroyed = true;
             }
@@ -286,12 +286,9 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine co in coroutines)
-            {
-                if (co.owner == (object)owner && (routine == null || co.stack.Contains(routine))) co.done = true;
-            }
+            foreach (Coroutine co in coroutines) if (co.owner == (object)owner) co.done = true;
         }
 
         static void Step(Coroutine co)

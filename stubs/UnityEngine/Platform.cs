@@ -17,7 +17,7 @@ namespace UnityEngine
         public static int frameCount { get { return Host.frameCount; } }
     }
 
-    public enum KeyCode { None, Backspace, Return, Escape, Space }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Host.pointer; } }
         public static bool GetMouseButton(int button) { return button == 0 && Host.pointerHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Host.buttonDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && Host.buttonUp; }
         public static bool GetKeyDown(KeyCode key) { return Host.keysDown.Contains(key); }
     }
 
@@ -69,10 +68,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
         }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
-        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static void SetString(string key, string value) { Values[key] = value; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static void Save()
         {
@@ -124,18 +119,16 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly string path;
+        readonly byte[] bytes;
 
         public WWW(string url)
         {
-            this.url = url;
             path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
             if (System.IO.File.Exists(path)) bytes = System.IO.File.ReadAllBytes(path);
             else error = "Couldn't open file " + path;
         }
 
-        public string url { get; private set; }
         public string error { get; private set; }
-        public byte[] bytes { get; private set; }
         public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
 
@@ -179,7 +172,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
     }
 

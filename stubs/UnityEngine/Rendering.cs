@@ -187,6 +187,5 @@ namespace UnityEngine
                 .Where(c => c.enabled && c.OverlapPoint(point)).ToArray();
         }
 
-        public static Collider2D OverlapPoint(Vector2 point) { return OverlapPointAll(point).FirstOrDefault(); }
     }
 }

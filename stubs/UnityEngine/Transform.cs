@@ -124,8 +124,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.children.IndexOf(this); }
-
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
@@ -135,7 +133,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
