@@ -10,11 +10,12 @@ public class RateUsPopUp : MonoBehaviour
     public Action OnClose;
 
     /// <summary>
-    /// Saves the rate-us flag, so that no page asks again.
+    /// Saves the rate-us flag, so that no page asks again, and opens the game's page in the store.
     /// </summary>
     public void OnClickRate()
     {
         UnlockManager.instance.SaveRateused();
+        PluginManager.Instance.OpenStorePage();
         OnClickClose();
     }
 

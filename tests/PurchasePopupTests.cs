@@ -220,6 +220,24 @@ public class PurchasePopupTests : World
         }
     }
 
+    [Fact]
+    public void RatingFromTheHomePageSavesTheFlagAndOpensTheStorePage()
+    {
+        var home = new GameObject("ui").AddComponent<HomePageUIController>();
+        home.enabled = false;
+        foreach (bool rate in new[] { false, true })
+        {
+            home.ShowRateus();
+            RateUsPopUp popup = Object.FindObjectOfType<RateUsPopUp>();
+            Assert.Same(m_canvas.transform, popup.transform.parent);
+            (rate ? (Action)popup.OnClickRate : popup.OnClickClose)();
+            Host.Frame();
+            Assert.False(Object.FindObjectOfType<RateUsPopUp>());
+            Assert.Equal(rate, UnlockManager.instance.GetRateused());
+            Assert.Equal(rate ? 1 : 0, PluginManager.Instance.storePageRequests);
+        }
+    }
+
     /// <summary>Loads Dressup (its page needs no views but the bars until the task tip closes); true if the task tip came up.</summary>
     static bool EnterDressup()
     {

@@ -1,5 +1,5 @@
-// Stand-in for the native plug-in bridge (store, rewarded video, ads, quitting). Nothing is sold
-// and no video is shown: the store answers unpaid and the video "not watched", and ads count as
+// Stand-in for the native plug-in bridge (store, rewarded video, ads, quitting). Nothing is sold,
+// no video is shown and no store page opens (a request for one is only counted): the store answers unpaid and the video "not watched", and ads count as
 // not removed, unless a test's own call says otherwise.
 using System;
 using System.Collections.Generic;
@@ -27,6 +27,11 @@ public class PluginManager : MonoBehaviour
     public bool IsAdRemovedByIAP { get; private set; }
 
     public void QuitGame() { Application.Quit(); }
+
+    /// <summary>How often the game's page in the store was asked for.</summary>
+    public int storePageRequests { get; private set; }
+
+    public void OpenStorePage() { storePageRequests++; }
 
     /// <summary>Asks the store for the product; the answer is whether it was paid.</summary>
     public void BuyProduct(string productId, Action<bool> onResult) { onResult(m_paid.Contains(productId)); }
