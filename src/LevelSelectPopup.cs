@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The map of the four levels: an open level loads through Loading, a locked one offers the levels
-/// purchase. Prefab "LevelSelectPopup"; the level buttons call OnClickLevel(1..4), the close
-/// button OnClickClose.
+/// purchase. Prefab "LevelSelectPopup"; the level buttons call OnClickLevel(1..4).
 /// </summary>
 public class LevelSelectPopup : MonoBehaviour
 {
@@ -33,10 +32,5 @@ public class LevelSelectPopup : MonoBehaviour
         {
             IapPopUp.Create("IapPopUp", IapPopUp.IapShopType.Full_Level);
         }
-    }
-
-    public void OnClickClose()
-    {
-        Destroy(gameObject);
     }
 }

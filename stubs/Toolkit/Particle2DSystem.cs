@@ -1,12 +1,9 @@
-// Replacement for the sprite toolkit's Particle2DSystem: holds whether it plays; nothing is drawn.
+// Replacement for the sprite toolkit's Particle2DSystem: nothing is drawn, so Play has nothing to do.
 using UnityEngine;
 
 public class Particle2DSystem : MonoBehaviour
 {
-    public bool isPlaying { get; private set; }
-
     public void Play()
     {
-        isPlaying = true;
     }
 }

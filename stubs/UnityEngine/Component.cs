@@ -17,19 +17,15 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component

@@ -15,7 +15,6 @@ namespace UnityEngine
         Transform m_transform;
 
         public string tag = "Untagged";
-        public int layer;
         public bool activeSelf { get; internal set; } = true;
 
         public GameObject(string name) : this(name, typeof(Transform), false) { }
@@ -34,8 +33,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_transform; } }
-
-        public GameObject gameObject { get { return this; } }
 
         public bool activeInHierarchy
         {
@@ -105,8 +102,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 

@@ -28,7 +28,7 @@ namespace UnityEngine
         internal static int frameCount;
         internal static string activeScene = "";
         static bool prevButton;
-        internal static bool buttonDown, buttonUp;
+        internal static bool buttonDown;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysNext = new HashSet<KeyCode>();
 
@@ -56,7 +56,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); timers.Clear(); pendingDestroy.Clear();
             assets.Clear(); scenes.Clear(); exceptions.Clear(); openedURLs.Clear(); keysNext.Clear(); keysDown.Clear();
             pendingScene = null; activeScene = ""; quit = false; platform = RuntimePlatform.LinuxPlayer;
-            time = 0; deltaTime = 0; frameCount = 0; pointer = Vector3.zero; pointerHeld = prevButton = buttonDown = buttonUp = false;
+            time = 0; deltaTime = 0; frameCount = 0; pointer = Vector3.zero; pointerHeld = prevButton = buttonDown = false;
             AudioListener.volume = 1f;
             AndroidJavaObject.statics.Clear();
             Application.persistentDataPath = persistentDataPath;
@@ -94,7 +94,6 @@ namespace UnityEngine
             deltaTime = 1f / 60f;
             time += deltaTime;
             buttonDown = pointerHeld && !prevButton;
-            buttonUp = !pointerHeld && prevButton;
             prevButton = pointerHeld;
             keysDown.Clear();
             keysDown.UnionWith(keysNext);

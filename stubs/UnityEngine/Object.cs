@@ -42,8 +42,6 @@ namespace UnityEngine
             else Host.Later(t, () => Host.pendingDestroy.Add(obj));
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
@@ -95,7 +93,6 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, src.transform.GetType(), true);
             go.tag = src.tag;
-            go.layer = src.layer;
             go.activeSelf = src.activeSelf;
             map[src] = go;
             map[src.transform] = go.transform;

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: time, input, the application, PlayerPrefs (saved to a file under
-// Application.persistentDataPath), Resources (the host's asset table; audio clips and textures
-// asked for by path are blank placeholders), scene loading, WWW on file:// URLs, the Android
-// bridge object, logging, yield instructions and the Inspector attributes.
+// Application.persistentDataPath), Resources (the host's asset table; audio clips asked for by
+// path are blank placeholders), scene loading, WWW on file:// URLs, the Android bridge object,
+// logging, yield instructions and the Inspector attributes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,7 +88,6 @@ namespace UnityEngine
             {
                 string name = Path.GetFileName(path);
                 if (type == typeof(AudioClip)) asset = new AudioClip { name = name };
-                else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(4, 4) { name = name };
                 else return null;
                 Host.assets[path] = asset;
             }
@@ -180,14 +179,12 @@ namespace UnityEngine
 
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     public class SpaceAttribute : PropertyAttribute
     {
         public SpaceAttribute() { }
-        public SpaceAttribute(float height) { }
     }
 
     public class RangeAttribute : PropertyAttribute

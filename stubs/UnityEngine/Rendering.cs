@@ -3,7 +3,6 @@
 // maps world to screen with one fixed orthographic mapping (100 pixels a unit, the camera's
 // position at the centre of a 1024x768 screen) and Physics2D finds the enabled colliders under a
 // point.
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -49,7 +48,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
         public Material(string name) { this.name = name; }
         public Texture mainTexture { get; set; }
     }
@@ -77,10 +75,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         string m_state;
-        readonly List<string> m_triggers = new List<string>();
 
         public void Play(string stateName) { m_state = stateName; }
-        public void SetTrigger(string name) { m_triggers.Add(name); }
+        // The controller's transitions are not rebuilt, so a trigger leads to no other state.
+        public void SetTrigger(string name) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = m_state }; }
     }
 
@@ -105,7 +103,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         double m_start = double.MaxValue;
-        bool m_playing;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -113,12 +110,11 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return m_playing && clip != null && Host.time >= m_start && (loop || Host.time < m_start + clip.length); }
+            get { return clip != null && Host.time >= m_start && (loop || Host.time < m_start + clip.length); }
         }
 
         public void Play() { PlayDelayed(0f); }
-        public void PlayDelayed(float delay) { m_playing = true; m_start = Host.time + delay; }
-        public void Stop() { m_playing = false; }
+        public void PlayDelayed(float delay) { m_start = Host.time + delay; }
     }
 
     public class Canvas : Behaviour { }

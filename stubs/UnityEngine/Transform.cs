@@ -75,7 +75,6 @@ namespace UnityEngine
         }
 
         public Quaternion localRotation { get { return Quaternion.Euler(m_localEuler); } }
-        public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } }
 
         public Vector3 lossyScale
         {
