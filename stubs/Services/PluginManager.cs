@@ -1,6 +1,7 @@
 // Stand-in for the native plug-in bridge (store, rewarded video, ads, quitting). Nothing is sold,
-// no video is shown and no store page opens (a request for one is only counted): the store answers unpaid and the video "not watched", and ads count as
-// not removed, unless a test's own call says otherwise.
+// no video is shown and no store page opens (a request for one is only counted): the store
+// answers unpaid and the video "not watched", and ads count as not removed, unless a test's own
+// call says otherwise.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
