@@ -184,6 +184,26 @@ public class BedTimeTests : Babies
         Assert.Equal("Bath", SceneManager.GetActiveScene().name);
     }
 
+    /// <summary>BedTime's own copy of the scene lock and of the rate-us counter.</summary>
+    [Fact]
+    public void LockedBedTimeStartsOnceBoughtAndAsksForARatingAtTheSixthStart()
+    {
+        PlayerPrefs.SetInt("RateusTime", 6);
+        Build();
+        Host.Run(1);
+        var iap = Object.FindObjectOfType<IapPopUp>();
+        Assert.Equal(IapPopUp.IapShopType.Full_Level, iap.shopType);
+        Assert.False(Object.FindObjectOfType<RateUsPopUp>());
+        PluginManager.Instance.SetProductPaid(UnlockManager.all_level);
+        iap.OnClickBuy();
+        Host.Run(1);
+        Assert.Equal(1, PlayerPrefs.GetInt("RateusTime"));
+        Assert.False(GameTipAlertPopController.instance);
+        Object.FindObjectOfType<RateUsPopUp>().OnClickClose();
+        Host.Run(1);
+        CloseTip(Tip);
+    }
+
     /// <summary>The toy's squeak is a one-shot, as Bath plays it, not a channel left playing.</summary>
     [Fact]
     public void ToySqueaksOnce()

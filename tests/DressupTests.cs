@@ -111,47 +111,37 @@ public class DressupTests : Babies
         Host.Run(1);
     }
 
-    /// <summary>BedTimeManager starts its page with the same counter code; this covers both.</summary>
     [Fact]
-    public void RateUsComesEveryFifthStartOnceCounting()
+    public void LockedDressupStartsOnceBoughtAndAsksForARatingEveryFifthStart()
     {
-        UnlockManager.instance.SaveUnlockAllLevel();
         Host.AddScene("Dressup", Build);
-        foreach (int count in new[] { 0, 5 })
-        {
-            PlayerPrefs.SetInt("RateusTime", count);
-            Enter();
-            Assert.Equal(count == 0 ? 0 : 6, PlayerPrefs.GetInt("RateusTime"));
-            Assert.False(Object.FindObjectOfType<RateUsPopUp>());
-            Assert.True(GameTipAlertPopController.instance);
-        }
         Enter();
-        Assert.Equal(1, PlayerPrefs.GetInt("RateusTime"));
-        Assert.False(GameTipAlertPopController.instance);
-        Object.FindObjectOfType<RateUsPopUp>().OnClickClose();
-        Host.Run(1);
-        CloseTip(Tip);
-
-        UnlockManager.instance.SaveRateused();
-        PlayerPrefs.SetInt("RateusTime", 6);
-        Enter();
-        Assert.False(Object.FindObjectOfType<RateUsPopUp>());
-        Assert.Equal(6, PlayerPrefs.GetInt("RateusTime"));
-        CloseTip(Tip);
-    }
-
-    [Fact]
-    public void LockedSceneStartsOnlyOnceBought()
-    {
-        Build();
-        Host.Run(1);
         var iap = Object.FindObjectOfType<IapPopUp>();
         Assert.Equal(IapPopUp.IapShopType.Full_Level, iap.shopType);
         Assert.False(GameTipAlertPopController.instance);
         PluginManager.Instance.SetProductPaid(UnlockManager.all_level);
         iap.OnClickBuy();
         Host.Run(1);
+        Assert.Equal(0, PlayerPrefs.GetInt("RateusTime"));
         CloseTip(Tip);
         Assert.Equal(0, ui.uiBar.anchoredPosition.y, 2);
+
+        PlayerPrefs.SetInt("RateusTime", 5);
+        Enter();
+        Assert.Equal(6, PlayerPrefs.GetInt("RateusTime"));
+        Assert.False(Object.FindObjectOfType<RateUsPopUp>());
+        Assert.True(GameTipAlertPopController.instance);
+        Enter();
+        Assert.Equal(1, PlayerPrefs.GetInt("RateusTime"));
+        Assert.False(GameTipAlertPopController.instance);
+        Object.FindObjectOfType<RateUsPopUp>().OnClickRate();
+        Host.Run(1);
+        CloseTip(Tip);
+
+        PlayerPrefs.SetInt("RateusTime", 6);
+        Enter();
+        Assert.False(Object.FindObjectOfType<RateUsPopUp>());
+        Assert.Equal(6, PlayerPrefs.GetInt("RateusTime"));
+        CloseTip(Tip);
     }
 }

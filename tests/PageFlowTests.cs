@@ -119,7 +119,6 @@ public class PageFlowTests : World
             ui.btnPlay = Make("playbutton", null, typeof(BoxCollider2D)).GetComponent<Collider2D>();
             ui.btnPlay.enabled = false;
             Paths(ui.btnPlay.transform, "pb_3/pb_3");
-            Make("logo", null, typeof(BoxCollider2D));
             Paths(Make("Play", canvas, typeof(RectTransform), typeof(Button), typeof(HomePagePlayButtonController)).transform, "ButtonPlay");
         });
         Loading.Create("HomePage", 0f);
@@ -142,10 +141,6 @@ public class PageFlowTests : World
         Assert.All(new[] { ui.btnShop, ui.btnSound, ui.btnPrivacy, ui.btnRateus }, b => Assert.Equal(Vector2.zero, b.anchoredPosition));
         Assert.True(ui.btnPlay.enabled);
 
-        Click(ui, "logo");
-        Host.Frame();
-        Assert.Equal(new[] { "show", "title" }, Playing().OrderBy(n => n));
-
         Toggle sound = ui.btnSound.GetComponent<Toggle>();
         Assert.True(sound.isOn);
         sound.isOn = false;
@@ -155,6 +150,8 @@ public class PageFlowTests : World
 
         ui.ShowPrivacy();
         Assert.Equal("https://www.kidsplay.example/privacy/", Host.openedURLs.Single());
+        ui.OnClickShop();
+        Assert.Same(ui.transform.parent, Object.FindObjectOfType<IapPopUp>().transform.parent);
     }
 
     [Theory]

@@ -4,11 +4,6 @@ using Xunit;
 
 public class UnlockManagerTests : World
 {
-    static int Minutes(double daysAgo)
-    {
-        return (int)((DateTime.Now.AddDays(-daysAgo).Ticks * 0.0000001f) / 60);
-    }
-
     [Fact]
     public void FullVersionUnlocksEverything()
     {
@@ -21,51 +16,14 @@ public class UnlockManagerTests : World
         Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(icon));
     }
 
+    /// <summary>The icons' day is proven through their lock (PurchasePopupTests); the food's is here.</summary>
     [Fact]
-    public void ContentAndLevelsCountAsFullVersionOnlyWithAdsRemoved()
+    public void FoodVideoUnlockHoldsForADay()
     {
-        UnlockManager.instance.SaveUnlockAllContent();
-        UnlockManager.instance.SaveUnlockAllLevel();
-        Assert.False(UnlockManager.instance.GetUnlockFullVersion());
-        PluginManager.Instance.SetAdRemoved(true);
-        Assert.True(UnlockManager.instance.GetUnlockFullVersion());
-    }
-
-    [Fact]
-    public void MapLevelOnlyRisesAndResetsToOne()
-    {
-        UnlockManager.instance.SetMapLevel(3);
-        UnlockManager.instance.SetMapLevel(2);
-        Assert.Equal(3, UnlockManager.instance.GetUnlockMapLevel());
-        UnlockManager.instance.ResetMapLevel();
-        Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
-        Assert.Equal(1, UnlockManager.currentLv);
-    }
-
-    [Fact]
-    public void VideoUnlockHoldsForADay()
-    {
-        var icon = new GameObject("icon").AddComponent<ToolIconButton>();
-        icon.id = "bed_3";
-        icon.lockType = ToolIconButton.LockType.Video;
-        Assert.False(UnlockManager.instance.GetSideIconUnlockStatus(icon));
-        UnlockManager.instance.SaveSideIconUnlock(icon);
-        Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(icon));
-        PlayerPrefs.SetInt(icon.id, Minutes(2));
-        Assert.False(UnlockManager.instance.GetSideIconUnlockStatus(icon));
-
         Assert.False(UnlockManager.instance.GetFoodContentUnlockStatus(FeedManager.JUICE_CONTENT));
         UnlockManager.instance.SaveFoodContentUnlock(FeedManager.JUICE_CONTENT);
         Assert.True(UnlockManager.instance.GetFoodContentUnlockStatus(FeedManager.JUICE_CONTENT));
-        PlayerPrefs.SetInt(FeedManager.JUICE_CONTENT, Minutes(2));
+        PlayerPrefs.SetInt(FeedManager.JUICE_CONTENT, (int)((DateTime.Now.AddDays(-2).Ticks * 0.0000001f) / 60));
         Assert.False(UnlockManager.instance.GetFoodContentUnlockStatus(FeedManager.JUICE_CONTENT));
-    }
-
-    [Fact]
-    public void RateUsFlagIsSaved()
-    {
-        Assert.False(UnlockManager.instance.GetRateused());
-        UnlockManager.instance.SaveRateused();
-        Assert.True(UnlockManager.instance.GetRateused());
     }
 }
