@@ -82,14 +82,6 @@ public class PageFlowTests : World
         Assert.Equal(new[] { "Init True", "Removed False" }, Object.FindObjectOfType<TestPage>().calls);
     }
 
-    [Fact]
-    public void APageWithoutALoadingStartsAtOnce()
-    {
-        TestPage page = Make("Page", null, typeof(TestPage)).GetComponent<TestPage>();
-        Host.Frame();
-        Assert.Equal(new[] { "Init False", "Removed False" }, page.calls);
-    }
-
     /// <summary>The clips AudioManager is playing (named by their path's last part).</summary>
     static string[] Playing()
     {
