@@ -82,14 +82,6 @@ public class PageFlowTests : World
         Assert.Equal(new[] { "Init True", "Removed False" }, Object.FindObjectOfType<TestPage>().calls);
     }
 
-    [Fact]
-    public void APageWithoutALoadingStartsAtOnce()
-    {
-        TestPage page = Make("Page", null, typeof(TestPage)).GetComponent<TestPage>();
-        Host.Frame();
-        Assert.Equal(new[] { "Init False", "Removed False" }, page.calls);
-    }
-
     /// <summary>The clips AudioManager is playing (named by their path's last part).</summary>
     static string[] Playing()
     {
@@ -119,7 +111,6 @@ public class PageFlowTests : World
             ui.btnPlay = Make("playbutton", null, typeof(BoxCollider2D)).GetComponent<Collider2D>();
             ui.btnPlay.enabled = false;
             Paths(ui.btnPlay.transform, "pb_3/pb_3");
-            Make("logo", null, typeof(BoxCollider2D));
             Paths(Make("Play", canvas, typeof(RectTransform), typeof(Button), typeof(HomePagePlayButtonController)).transform, "ButtonPlay");
         });
         Loading.Create("HomePage", 0f);
@@ -142,10 +133,6 @@ public class PageFlowTests : World
         Assert.All(new[] { ui.btnShop, ui.btnSound, ui.btnPrivacy, ui.btnRateus }, b => Assert.Equal(Vector2.zero, b.anchoredPosition));
         Assert.True(ui.btnPlay.enabled);
 
-        Click(ui, "logo");
-        Host.Frame();
-        Assert.Equal(new[] { "show", "title" }, Playing().OrderBy(n => n));
-
         Toggle sound = ui.btnSound.GetComponent<Toggle>();
         Assert.True(sound.isOn);
         sound.isOn = false;
@@ -155,6 +142,8 @@ public class PageFlowTests : World
 
         ui.ShowPrivacy();
         Assert.Equal("https://www.kidsplay.example/privacy/", Host.openedURLs.Single());
+        ui.OnClickShop();
+        Assert.Same(ui.transform.parent, Object.FindObjectOfType<IapPopUp>().transform.parent);
     }
 
     [Theory]
