@@ -16,6 +16,35 @@ public class UnlockManagerTests : World
         Assert.True(UnlockManager.instance.GetSideIconUnlockStatus(icon));
     }
 
+    [Fact]
+    public void ContentAndLevelsCountAsFullVersionOnlyWithAdsRemoved()
+    {
+        UnlockManager.instance.SaveUnlockAllContent();
+        UnlockManager.instance.SaveUnlockAllLevel();
+        Assert.False(UnlockManager.instance.GetUnlockFullVersion());
+        PluginManager.Instance.SetAdRemoved(true);
+        Assert.True(UnlockManager.instance.GetUnlockFullVersion());
+    }
+
+    [Fact]
+    public void MapLevelOnlyRisesAndResetsToOne()
+    {
+        UnlockManager.instance.SetMapLevel(3);
+        UnlockManager.instance.SetMapLevel(2);
+        Assert.Equal(3, UnlockManager.instance.GetUnlockMapLevel());
+        UnlockManager.instance.ResetMapLevel();
+        Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
+        Assert.Equal(1, UnlockManager.currentLv);
+    }
+
+    [Fact]
+    public void RateUsFlagIsSaved()
+    {
+        Assert.False(UnlockManager.instance.GetRateused());
+        UnlockManager.instance.SaveRateused();
+        Assert.True(UnlockManager.instance.GetRateused());
+    }
+
     /// <summary>The icons' day is proven through their lock (PurchasePopupTests); the food's is here.</summary>
     [Fact]
     public void FoodVideoUnlockHoldsForADay()
