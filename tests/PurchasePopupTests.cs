@@ -178,6 +178,9 @@ public class PurchasePopupTests : World
     public void PopUpsAnswerOnceOnlyAfterTheirCloseAnimation()
     {
         var answers = new List<bool>();
+        int shown = 0;
+        Action popup = () => shown++;
+        Messenger.AddListener("event_popup", popup);
         foreach (bool yes in new[] { true, false })
         {
             ConfirmPopUpController confirm = ConfirmPopUpController.CreateAlert();
@@ -198,6 +201,8 @@ public class PurchasePopupTests : World
         Assert.Equal(("Task 1", 40), (tip.word.text, tip.word.fontSize));
         AnswersOnceAfterTheClose(tip, tip.OnClickClose, tip.OnClickClose, () => closed);
         Assert.Null(GameTipAlertPopController.instance);
+        Messenger.RemoveListener("event_popup", popup);
+        Assert.Equal(5, shown);
     }
 
     [Fact]
