@@ -7,7 +7,7 @@ public class BlockLayerTests : World
     public void ShowThenRemoveAtOnceOrAfterADelay()
     {
         BlockLayer.Remove();
-        Prefab("BlockLayer", null, typeof(BlockLayer));
+        Prefabs.Register();
 
         BlockLayer.Show();
         Host.Frame();

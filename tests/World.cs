@@ -72,15 +72,4 @@ public abstract class World : IDisposable
         for (int i = 1; i <= steps; i++) Pointer(Vector3.Lerp(from, to, i / (float)steps), true);
         Pointer(to, false);
     }
-
-    /// <summary>Registers a prefab: build is given the inactive root to fill in, as a prefab asset holds it.</summary>
-    protected static GameObject Prefab(string path, Action<GameObject> build, params Type[] components)
-    {
-        var go = new GameObject(path);
-        go.SetActive(false);
-        foreach (Type t in components) go.AddComponent(t);
-        build?.Invoke(go);
-        Host.AddPrefab(path, go);
-        return go;
-    }
 }

@@ -55,7 +55,6 @@ namespace UnityEngine
             foreach (GameObject go in Host.AllObjects())
             {
                 if (!go.activeInHierarchy) continue;
-                if (typeof(T) == typeof(GameObject)) return go as T;
                 T c = go.GetComponent<T>();
                 if (c) return c;
             }
