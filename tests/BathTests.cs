@@ -134,6 +134,21 @@ public class BathTests : BathScene
     }
 
     [Fact]
+    public void ResetDuringTheTubStepBringsTubEightBack()
+    {
+        string[] parts = { "bathtub_d", "bathtub_seat", "bathtub_up" };
+        StartAndWipe();
+        bath.OnClick1stItem(1);
+        Host.Run(1.5f);
+        GameObject.Find("bathtub_1").GetComponent<ToolIconButton>().OnPointerClick(new PointerEventData(null));
+        Host.Run(1f);
+        Assert.Equal(parts.Select(p => p + "_1"), parts.Select(Sprite));
+        bath.Reset();
+        Host.Frame();
+        Assert.Equal(parts.Select(p => p + "_8"), parts.Select(Sprite));
+    }
+
+    [Fact]
     public void FirstBarOpensTheIconsOfTheCurrentStepOnly()
     {
         StartAndWipe();

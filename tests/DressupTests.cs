@@ -33,7 +33,7 @@ public class DressupTests : Babies
             ("boyShoeIcons", view.ChangeBoyShoe), ("boyHipIcons", view.ChangeBoyHip),
             ("girlBodyIcons", view.ChangeGirlCoth), ("girlDressIcons", view.ChangeGirlOnepiece),
             ("girlShoeIcons", view.ChangeGirlShoe), ("girlHipIcons", view.ChangeGirlHip) };
-        foreach (var (field, change) in bars) IconBar(ui, field, ui.ShowSecondIconBar, change, "1", "2");
+        foreach (var (field, change) in bars) IconBar(ui, field, ui.ShowSecondIconBar, change, "1", "2", "3");
         OpenScene();
     }
 
@@ -55,7 +55,7 @@ public class DressupTests : Babies
         Assert.True(view.boyParticles.Find("ClothParticle").GetComponent<ParticleSystem>().isPlaying);
         Choose("boyShoeIcons", "1");
         Worn(view.boy.shoeR, "Dressup/Boy/Shoe/shoes_1_l.png");
-        Choose("boyShoeIcons", "2"); // no image ships for these shoes
+        Choose("boyShoeIcons", "3"); // no image ships for these shoes
         Assert.False(view.boy.shoeL.sprite || view.boy.shoeR.sprite);
         Choose("girlDressIcons", "1");
         Worn(view.girl.oneBody, "Dressup/Girl/One/dress1_body.png");
