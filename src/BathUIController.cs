@@ -69,6 +69,9 @@ public class BathUIController : MonoBehaviour {
 
     private RectTransform _progressBar;
 
+    // the fraction (0..1) the bar is filling to: the end of its latest tween
+    private float _progressTarget;
+
     // the showPos of progress and thermograph
     private Transform _topshowPos;
 
@@ -91,7 +94,7 @@ public class BathUIController : MonoBehaviour {
 
     private Vector3 _scaleHidePos;
 
-    private Transform _arrowPos;
+    private Vector3 _arrowPos;
 
     private Transform _arrowAtDoneBtn;
 
@@ -178,7 +181,7 @@ public class BathUIController : MonoBehaviour {
         _scaleHidePos           = AnchorLeft.FindChild("HidePos").localPosition;
 
         _arrowAtDoneBtn         = AnchorTopRight.FindChild("Arrow");
-        _arrowPos               = _arrowAtDoneBtn;
+        _arrowPos               = _arrowAtDoneBtn.localPosition;
     }
 
     void Show2ndSelectPanel(bool isShow, BathManager.BathStep step)
@@ -333,9 +336,9 @@ public class BathUIController : MonoBehaviour {
 
     public void SetProgress(float progress)
     {
-        // 0.00263 is about 1/380, so this turns the bar width back into a 0..1 fraction. For
-        // example, a width of 190 reads as 0.5. It must stay in step with BAR_FULL_LENGTH.
-        float currentProgress = _progressBar.sizeDelta.x * 0.00263f;
+        // The fraction the bar is filling to, not its width mid-tween, so a value sent again before
+        // the tween ends, or once the bar is full, is not taken for a larger one.
+        float currentProgress = _progressTarget;
         // The bar only ever grows. A lower or equal value is ignored, so it cannot shrink
         // mid-step, and a repeated value starts no tween.
         if (progress > currentProgress)
@@ -343,6 +346,7 @@ public class BathUIController : MonoBehaviour {
             // The value is clamped only after the comparison, so inputs above 1 still fill the bar
             // exactly to BAR_FULL_LENGTH.
             if (progress > 1f) { progress = 1f; }
+            _progressTarget = progress;
 
             DOTween.To((float x) =>
             {
@@ -350,7 +354,7 @@ public class BathUIController : MonoBehaviour {
             }, _progressBar.sizeDelta.x, progress * BAR_FULL_LENGTH, 0.15f).OnComplete(() =>
             {
                 // The one-unit tolerance absorbs float error at the end of the tween. A full bar
-                // finishes the current step once per tween that reaches it.
+                // finishes the current step.
                 if (_progressBar.sizeDelta.x >= BAR_FULL_LENGTH - 1)
                 {
                     BathManager.Instance.CurrentStepDone();
@@ -427,12 +431,12 @@ public class BathUIController : MonoBehaviour {
         {
             _doneBtn.GetComponentInChildren<ParticleSystem>().Play();
 
-            // _arrowPos is the same transform as _arrowAtDoneBtn, so this assignment does not move
-            // it. The yoyo swings 10 units left of wherever the arrow currently sits.
-            _arrowAtDoneBtn.localPosition = _arrowPos.localPosition;
+            // The arrow goes back to the place it had at start, and the yoyo swings 10 units left
+            // of it; a swing still running is killed first.
+            _arrowAtDoneBtn.DOKill();
+            _arrowAtDoneBtn.localPosition = _arrowPos;
             _arrowAtDoneBtn.gameObject.SetActive(true);
-            // No DOKill is called before starting, so showing twice stacks a second looping tween.
-            _arrowAtDoneBtn.DOLocalMoveX(_arrowPos.localPosition.x - 10f, 1f).SetLoops(-1, LoopType.Yoyo);
+            _arrowAtDoneBtn.DOLocalMoveX(_arrowPos.x - 10f, 1f).SetLoops(-1, LoopType.Yoyo);
         }
         else
         {
@@ -618,6 +622,7 @@ public class BathUIController : MonoBehaviour {
             Vector3 barSize = _progressBar.sizeDelta;
             barSize.x = 0;
             _progressBar.sizeDelta = barSize;
+            _progressTarget = 0;
 
             _progress.DOLocalMove(_topshowPos.localPosition, 0.5f).OnComplete(() =>
             {

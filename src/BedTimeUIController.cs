@@ -118,7 +118,7 @@ public class BedTimeUIController : MonoBehaviour
     public void HideFirstIconBar()
     {
         uiBar.DOKill();
-        uiBar.DOAnchorPosY(100, 0.75f).SetEase(Ease.InCubic);
+        uiBar.DOAnchorPosY(-210, 0.75f).SetEase(Ease.InCubic);
     }
 
     /// <summary>
@@ -155,9 +155,9 @@ public class BedTimeUIController : MonoBehaviour
         secondIconBar.DOKill();
         secondIconBar.DOAnchorPosY(145, 0.7f).SetEase(Ease.OutCubic);
 
-        // Reads the scale before the DOScale tween has changed it, so only a fully hidden bar pops
-        // in.
-        if (secondIconBar.localScale.x == 0)
+        // Reads the scale before the DOScale tween has changed it, so a bar not at full scale,
+        // hidden or caught mid-tween by the DOKill above, grows in.
+        if (secondIconBar.localScale.x != 1)
         {
             secondIconBar.DOScale(1, 0.5f).SetEase(Ease.OutBack);
         }

@@ -169,6 +169,9 @@ public class BedTimeViewController : MonoBehaviour
 
     void BlanketOver()
     {
+        // The blanket hint ends with the blanket in place.
+        dragTip.gameObject.SetActive(false);
+        dragTip.DOKill();
         blanket.transform.DOScale(1, 0.5f);
 
         BedTimeManager.Instance.uiController.ShowFinishBtn();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Full-screen input blocker; only the most recently started instance is tracked.
+/// Full-screen input blocker; only the most recently shown or started instance is tracked.
 /// </summary>
 public class BlockLayer : MonoBehaviour
 {
@@ -14,7 +14,7 @@ public class BlockLayer : MonoBehaviour
 
     public static void Show(string name = "BlockLayer")
     {
-        Instantiate(Resources.Load<BlockLayer>(name));
+        m_instance = Instantiate(Resources.Load<BlockLayer>(name));
     }
 
     /// <summary>

@@ -181,13 +181,21 @@ public class BodyPart : MonoBehaviour
     /// <summary>
     /// The sprite and the parent renderer's enabled state are copied only when the source has a
     /// sprite, but active state is copied whenever both renderers exist. An empty source slot can
-    /// still hide or show the destination.
+    /// still hide or show the destination. A runtime sprite is copied with its own texture, because
+    /// a later change on this object destroys its old sprite and texture, and the saved outfit must
+    /// keep its own.
     /// </summary>
     private void SetSpriteFromSaved(SpriteRenderer dest, SpriteRenderer src)
     {
         if (dest && src && src.sprite)
         {
             dest.sprite = src.sprite;
+            if (!src.sprite.packed)
+            {
+                Texture2D texture = Instantiate(src.sprite.texture);
+                texture.name = src.sprite.texture.name;
+                dest.sprite = Sprite.Create(texture, src.sprite.rect, new Vector2(src.sprite.pivot.x / src.sprite.rect.width, src.sprite.pivot.y / src.sprite.rect.height), src.sprite.pixelsPerUnit);
+            }
 
             // Both renderers need a parent transform; the parent's renderer is the bare body under
             // the clothing.

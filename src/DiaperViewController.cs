@@ -35,6 +35,7 @@ public class DiaperViewController : MonoBehaviour
         m_Frame.color = Color.white;
         // Start pose for the entry tween: half scale, off to the side, later moved to (13.4,
         // -2.72).
+        pant.DOKill();
         pant.localPosition = new Vector3(16.5f, -4, -5);
         pant.localScale = Vector3.one * 0.5f;
         if (boyOrGirl)
@@ -60,8 +61,8 @@ public class DiaperViewController : MonoBehaviour
         SetEase(Ease.OutBack).
         OnComplete(() =>
         {
-            // Yoyo between the 0.5 base scale and 0.55 forever to invite a tap; loops never end on
-            // their own.
+            // Yoyo between the 0.5 base scale and 0.55 to invite a tap, until the diaper is placed or
+            // Init runs again.
             pant.
             DOScale(0.55f, 0.5f).
             SetLoops(-1, LoopType.Yoyo);
@@ -98,6 +99,9 @@ public class DiaperViewController : MonoBehaviour
         var tool = pant.GetComponent<SpriteCollisionTriggerTool>();
         tool.enabled = false;
         tool.GetComponent<SpriteDrag>().enabled = false;
+        tip.DOKill();
+        tip.gameObject.SetActive(false);
+        pant.DOKill();
         pant.
         DOMove(tool.cols[0].transform.position, 0.25f).
         OnComplete(() =>

@@ -106,7 +106,7 @@ public class DressupUIController : MonoBehaviour
 	public void HideFirstIconBar()
 	{
 		uiBar.DOKill ();
-		uiBar.DOAnchorPosY (100, 0.75f).SetEase(Ease.InCubic);
+		uiBar.DOAnchorPosY (-210, 0.75f).SetEase(Ease.InCubic);
 	}
 
 	public void ShowSecondIconBar(RectTransform bar)
@@ -128,7 +128,8 @@ public class DressupUIController : MonoBehaviour
 
 		secondIconBar.DOKill ();
 		secondIconBar.DOAnchorPosY (145, 0.7f).SetEase (Ease.OutCubic);
-		if (secondIconBar.localScale.x == 0) {
+		// A bar not at full scale, hidden or caught mid-tween by the DOKill above, grows in.
+		if (secondIconBar.localScale.x != 1) {
 			secondIconBar.DOScale (1, 0.5f).SetEase (Ease.OutBack);
 		}
 

@@ -2540,12 +2540,13 @@ public class FeedViewController : MonoBehaviour
         bool isAnimation = Random.Range(1, 3) == 1;
         StringBuilder sb = new StringBuilder();
         Transform baby = isBoy ? Boy : Girl;
+        // The spoon loses its handler whether the baby eats or refuses: PreFeedBabyGruel adds it
+        // again for the next offer.
+        spoon.GetComponent<SpriteDrag>().OnDragAction -= DragGruelToBabyCheck;
         if (isAnimation)
         {
-            // Only when the baby eats does the spoon snap to the mouth and lose its handler. On a
-            // refusal the handler stays and PreFeedBabyGruel adds it again.
+            // Only when the baby eats does the spoon snap to the mouth.
             spoon.position = isBoy ? _boyMousePos : _girlMousePos;
-            spoon.GetComponent<SpriteDrag>().OnDragAction -= DragGruelToBabyCheck;
             Transform gruel = spoon.FindChild("gruel");
             StartCoroutine(ShowSpoonAnim(baby, spoon, gruel, isBoy));
         }

@@ -138,6 +138,11 @@ public class WipeTool : MonoBehaviour
 				draggingTip.SetActive (false);
 			}
 
+			// The drag is gone, so its end never comes to stop the particle.
+			if (DragParticle != null) {
+				DragParticle.Stop ();
+			}
+
 			if (onProgress != null) {
 				onProgress (1);
 			}
