@@ -116,10 +116,16 @@ public abstract class Babies : World
         icon.GetComponent<ToolIconButton>().OnPointerClick(new PointerEventData(null));
     }
 
+    /// <summary>Opens the icon bar from its icon in the first bar.</summary>
+    protected void OpenBar(string bar)
+    {
+        Click(m_firstBar.Find(bar));
+    }
+
     /// <summary>Opens the bar from the first bar, taps the item and waits for it to fly into place.</summary>
     protected void Choose(string bar, string id)
     {
-        Click(m_firstBar.Find(bar));
+        OpenBar(bar);
         Host.Run(0.8f);
         Click(m_bars[bar].Find("item_" + id));
         Host.Run(0.7f);

@@ -84,6 +84,21 @@ public class BathTests : BathScene
     }
 
     [Fact]
+    public void AFullBarEndsItsStepOnce()
+    {
+        BuildBath();
+        Host.Run(1f);
+        CloseTip();
+        // The wipe reports a full bar twice in a frame, then once more after it has filled.
+        Messenger.DispatchEvent<float>("EVENT_UIEVENT_SET_PROGRESS", 1f);
+        Messenger.DispatchEvent<float>("EVENT_UIEVENT_SET_PROGRESS", 1f);
+        Host.Run(0.5f);
+        Messenger.DispatchEvent<float>("EVENT_UIEVENT_SET_PROGRESS", 1f);
+        Host.Run(1f);
+        Assert.Equal(ChangeTub, bath.CurrentStep);
+    }
+
+    [Fact]
     public void WaterIsJudgedWhenTheTubIsFull()
     {
         PlayToWater();

@@ -150,6 +150,7 @@ public class BedTimeTests : Babies
         float covered = Time.time;
         Host.Run(1.5f);
         Assert.Equal(-60, FinishX(ui), 2);
+        Assert.False(view.dragTip.gameObject.activeSelf);
 
         // A new bed, pillow, toy and blanket while they fall asleep.
         var looks = new (string, SpriteRenderer, string)[] {

@@ -23,5 +23,11 @@ public class BlockLayerTests : World
         Assert.NotNull(Object.FindObjectOfType<BlockLayer>());
         Host.Run(0.2f);
         Assert.Null(Object.FindObjectOfType<BlockLayer>());
+
+        // Removed in the frame it is shown, before it has started.
+        BlockLayer.Show();
+        BlockLayer.Remove();
+        Host.Frame();
+        Assert.Null(Object.FindObjectOfType<BlockLayer>());
     }
 }

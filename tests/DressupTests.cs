@@ -48,8 +48,12 @@ public class DressupTests : Babies
         CloseTip(Tip);
         Assert.Equal(0, ui.uiBar.anchoredPosition.y, 2);
 
-        // A top and shoes for the boy, a dress for the girl.
+        // A top and shoes for the boy, a dress for the girl; the shoes first opened while the
+        // second bar is still growing in.
+        OpenBar("boyShoeIcons");
+        Host.Run(0.1f);
         Choose("boyBodyIcons", "1");
+        Assert.Equal(1, ui.secondIconBar.localScale.x, 3);
         Worn(view.boy.body, "Dressup/Boy/Body/top_1_body.png");
         Worn(view.boy.armR, "Dressup/Boy/Body/top_1_arm_r.png");
         Assert.True(view.boyParticles.Find("ClothParticle").GetComponent<ParticleSystem>().isPlaying);
@@ -69,6 +73,21 @@ public class DressupTests : Babies
         Assert.False(boy.activeSelf || girl.activeSelf);
         Worn(boy.GetComponent<BodyPart>().body, "Dressup/Boy/Body/top_1_body.png");
         Worn(girl.GetComponent<BodyPart>().oneBody, "Dressup/Girl/One/dress1_body.png");
+    }
+
+    [Fact]
+    public void ChangingARestoredOutfitKeepsTheSavedOne()
+    {
+        BodyPart saved = Baby("boy(Clone)", null), girl = Baby("girl(Clone)", null);
+        saved.ChangeBoyCloth("1");
+        GameManager.Instance.savedBoy = saved.gameObject;
+        GameManager.Instance.savedGirl = girl.gameObject;
+        BodyPart boy = Baby("boy", null);
+        Host.Frame();
+        Worn(boy.body, "Dressup/Boy/Body/top_1_body.png");
+        boy.ChangeBoyCloth("2");
+        Worn(boy.body, "Dressup/Boy/Body/top_2_body.png");
+        Worn(saved.body, "Dressup/Boy/Body/top_1_body.png");
     }
 
     [Fact]

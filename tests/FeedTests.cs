@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Step = FeedManager.MakingStep;
@@ -217,14 +218,18 @@ public class FeedTests : FeedScene
         TapOn(mixer.Find("lid"), 3);
         Move(mixer, Gruel("Bowl/MixerPos").position, 6.5f);
         Assert.Equal(Step.FeedBaby, feed.CurrentStep);
+        Random.InitState(2); // the boy refuses the first spoonful, the girl eats it
+        Transform spoon = Gruel("Spoon");
         foreach (Transform baby in new[] { boy, girl })
         {
-            Transform spoon = Gruel("Spoon");
             if (!spoon.Find("gruel")) Move(spoon, Gruel("Bowl/SpoonPos").position, 3.5f);
             Move(spoon, baby.Find("MousePos").position, 2.5f);
+            Assert.Equal(baby == boy, (bool)spoon.Find("gruel"));
         }
         Host.Run(4);
         Assert.NotNull(ConfirmPopUpController.instance);
+        // Neither the refusal nor the meal leaves the spoon a handler that feeds with it later.
+        Assert.Null(typeof(SpriteDrag).GetField("OnDragAction", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(spoon.GetComponent<SpriteDrag>()));
     }
 
     [Fact]
