@@ -33,9 +33,9 @@ public class DiaperViewController : MonoBehaviour
         pant.GetComponent<Collider2D>().enabled = false;
         m_Frame = pant.GetComponent<Bone2D.SpriteFrame>();
         m_Frame.color = Color.white;
+        pant.DOKill();
         // Start pose for the entry tween: half scale, off to the side, later moved to (13.4,
         // -2.72).
-        pant.DOKill();
         pant.localPosition = new Vector3(16.5f, -4, -5);
         pant.localScale = Vector3.one * 0.5f;
         if (boyOrGirl)
