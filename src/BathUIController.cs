@@ -204,7 +204,7 @@ public class BathUIController : MonoBehaviour {
 
         Transform trans = null;
         Vector3 pos;
-        if (isShow == true)
+        if (isShow)
         {
             _2ndSelectPanel.gameObject.SetActive(true);
 
@@ -231,14 +231,14 @@ public class BathUIController : MonoBehaviour {
             trans.localPosition = pos;
         }
             
-        pos = (isShow == true) ? _2ndSelectPanelShowPos.localPosition : Vector3.zero;
+        pos = isShow ? _2ndSelectPanelShowPos.localPosition : Vector3.zero;
 
         // Any running move is killed first, so a quick show then hide does not run a stale
         // OnComplete against the new state.
         _2ndSelectPanel.DOKill();
         _2ndSelectPanel.DOLocalMove(pos, 0.7f).SetEase(Ease.OutBack).OnComplete(() =>
         {
-            if (isShow == true)
+            if (isShow)
             {
                 trans.DOLocalMove(new Vector3(220f, 0f), 0.7f);
             }
@@ -260,7 +260,7 @@ public class BathUIController : MonoBehaviour {
         int childCount = content.childCount;
 
         Transform trans;
-        bool flag;
+        bool isDone;
         int maxId;
         
         // This maps the step value to the index of the current tool, using a base-3 log rounded
@@ -278,10 +278,10 @@ public class BathUIController : MonoBehaviour {
                 trans.FindChild("bg").GetComponent<Image>().color = Color.white;
                 trans.FindChild("Icon").GetComponent<Image>().color = Color.white;
 
-                flag = (i < maxId) ? true : false;
-                trans.GetComponent<UITouchScale>().enabled = !flag;
-                trans.GetComponent<ToolIconButton>().enabled = !flag;
-                trans.FindChild("done").gameObject.SetActive(flag);
+                isDone = i < maxId;
+                trans.GetComponent<UITouchScale>().enabled = !isDone;
+                trans.GetComponent<ToolIconButton>().enabled = !isDone;
+                trans.FindChild("done").gameObject.SetActive(isDone);
             }
             else
             {
@@ -296,7 +296,7 @@ public class BathUIController : MonoBehaviour {
 
     void ShowDragGesture(bool isShow, Vector3 beginPos, Vector3 endPos)
     {
-        if (isShow == true)
+        if (isShow)
         {
             _gesture.DOKill();
             _gesture.localPosition = beginPos;
@@ -416,10 +416,10 @@ public class BathUIController : MonoBehaviour {
 
         _isShowSelectUI = isShow;
 
-        Vector3 pos = (isShow == true) ? Vector3.zero : _selectUIHidePos.localPosition;
+        Vector3 pos = isShow ? Vector3.zero : _selectUIHidePos.localPosition;
         // Hiding the bar also closes the second panel, so it is not left open when the bar
         // returns.
-        if (isShow == true) { Show1stSelectPanel(); }
+        if (isShow) { Show1stSelectPanel(); }
         else { Show2ndSelectPanel(false, BathManager.BathStep.None); }
         
         _selectUI.DOLocalMove(pos, 0.7f).SetEase(Ease.OutBack);
@@ -639,7 +639,7 @@ public class BathUIController : MonoBehaviour {
 
     public void ShowDoneBtn(bool isShow)
     {
-        if (isShow == true)
+        if (isShow)
         {
             _doneBtn.DOKill();
             _doneBtn.DOLocalMove(_doneShowPos.localPosition, 0.75f).SetEase(Ease.OutCubic).OnComplete(() =>
@@ -659,7 +659,7 @@ public class BathUIController : MonoBehaviour {
 
     public void ShowThermograph(bool isShow)
     {
-        if (isShow == true)
+        if (isShow)
         {
             _thermograph.localPosition = _topHidePos.localPosition;
             _thermograph.gameObject.SetActive(true);

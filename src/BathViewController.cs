@@ -313,7 +313,7 @@ public class BathViewController : MonoBehaviour
         // The icon's index comes from the text after the first "_" in the button name; for
         // example, "Item_3" gives 3. int.Parse throws if that text is not a number.
         string index = go.name.Substring(go.name.IndexOf("_") + 1);
-        Transform icon = (Transform)Instantiate(go.transform.FindChild("Icon"));
+        Transform icon = Instantiate(go.transform.FindChild("Icon"));
         icon.SetParent(BathManager.Instance.UIController.transform);
         icon.localScale = Vector3.one;
         icon.position = go.transform.position;
@@ -356,7 +356,7 @@ public class BathViewController : MonoBehaviour
 
             // Parts are paired by appending "2"; for example, "zuopian" is paired with "zuopian2".
             // _changeParts must hold both keys, so InitPartsDic has to run first.
-            LoadBlanket(sb.ToString(), _changeParts[parts[i]], _changeParts[pb.ToString()], i == 3 ? true : false);
+            LoadBlanket(sb.ToString(), _changeParts[parts[i]], _changeParts[pb.ToString()], i == 3);
             
             if (i != 3)
             {
@@ -531,7 +531,7 @@ public class BathViewController : MonoBehaviour
             return;
         }
         Vector3 pos=trans.position;
-        Transform arrow = (Transform)Instantiate(_arrow);
+        Transform arrow = Instantiate(_arrow);
         arrow.SetParent(_arrow.parent);
         arrow.localScale = Vector3.one;
         _arrows.Add(trans,arrow);
@@ -1202,11 +1202,11 @@ public class BathViewController : MonoBehaviour
         {
             // The armature is always looked up on blanket "1", even when the trans belongs to
             // blanket "2". A fresh copy of BlanketMat is made on every call.
-            _blanket.FindChild("1/blanket").GetComponent<Armature>().ChangeSpriteFrame(trans.GetComponent<SpriteFrame>(), _blanketSprite[trans].texture, Instantiate(BlanketMat) as Material);
+            _blanket.FindChild("1/blanket").GetComponent<Armature>().ChangeSpriteFrame(trans.GetComponent<SpriteFrame>(), _blanketSprite[trans].texture, Instantiate(BlanketMat));
         }
         else
         {
-            _blanket.FindChild("1/blanket").GetComponent<Armature>().ChangeSpriteMesh(trans.GetComponent<SpriteMesh>(), _blanketSprite[trans].texture, Instantiate(BlanketMat) as Material);
+            _blanket.FindChild("1/blanket").GetComponent<Armature>().ChangeSpriteMesh(trans.GetComponent<SpriteMesh>(), _blanketSprite[trans].texture, Instantiate(BlanketMat));
         }
     }
 

@@ -140,7 +140,7 @@ public class BedTimeViewController : MonoBehaviour
                 m_IKCompCount++;
                 // The blanket step opens once ten pieces have been placed. The iKs setup has to
                 // match this count.
-                if (m_IKCompCount == (10))
+                if (m_IKCompCount == 10)
                 {
                     dragTip.gameObject.SetActive(false);
                     dragTip.DOKill();
@@ -316,7 +316,7 @@ public class BedTimeViewController : MonoBehaviour
         // The icon index is the text after the first underscore in the button name. For "bed_3",
         // the index is "3" and the bed loads bed_3.png.
         string index = go.name.Substring(go.name.IndexOf("_") + 1);
-        Transform icon = Instantiate(go.transform.FindChild("Icon")) as Transform;
+        Transform icon = Instantiate(go.transform.FindChild("Icon"));
 
         icon.SetParent(BedTimeManager.Instance.uiController.transform);
         icon.localScale = Vector3.one;

@@ -14,8 +14,8 @@ public class CommUIButtonController : MonoBehaviour
         // Parented under the tagged Canvas, then reset so it sits centred at unit scale.
         photoPopUp.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 
-        photoPopUp.transform.localPosition = Vector3.zero;
-        photoPopUp.transform.localScale = Vector3.one;
+        photoPopUp.localPosition = Vector3.zero;
+        photoPopUp.localScale = Vector3.one;
     }
 
     public void OnClickHomeButton()

@@ -31,13 +31,13 @@ public class DressupManager : GamePageManager
             // RateusTime 0 means the counter is off. From 1 it climbs by one each time the scene
             // starts; when it reaches 6 the prompt shows and the counter goes back to 1, so the
             // prompt comes every fifth start after that.
-            if(UnlockManager.instance.GetRateused()==false){
+            if(!UnlockManager.instance.GetRateused()){
                 int rate = PlayerPrefs.GetInt("RateusTime",0);
                 if(rate>0){
                     //Time to Rate US
 
                     if(rate==6){
-                        RateUsPopUp pop = GameObject.Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp")) as RateUsPopUp;
+                        RateUsPopUp pop = GameObject.Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
                         pop.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
                         pop.transform.localScale = Vector3.one;
                         pop.transform.localPosition= Vector3.zero;

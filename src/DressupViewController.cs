@@ -34,49 +34,49 @@ public class DressupViewController : MonoBehaviour {
 	/// </summary>
 	public void ChangeBoyCoth(GameObject go)
 	{		
-		FlyIcon (go, boyClothPos.position, boy.ChangeBoyCloth, null, (boyParticles.FindChild("ClothParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, boyClothPos.position, boy.ChangeBoyCloth, null, boyParticles.FindChild("ClothParticle").GetComponent<ParticleSystem>());
 		BoyPlayAnim ();
 	}
 
 	public void ChangeBoyShoe(GameObject go)
 	{
-		FlyIcon (go, boyShoePos.position, boy.ChangeBoyShoe, null, (boyParticles.FindChild("ShoeParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, boyShoePos.position, boy.ChangeBoyShoe, null, boyParticles.FindChild("ShoeParticle").GetComponent<ParticleSystem>());
 		BoyPlayAnim ();
 	}
 		
 	public void ChangeBoyOnepiece(GameObject go)
 	{
-		FlyIcon (go, boyClothPos.position, boy.ChangeBoyOnepiece, null, (boyParticles.FindChild("OnePieceParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, boyClothPos.position, boy.ChangeBoyOnepiece, null, boyParticles.FindChild("OnePieceParticle").GetComponent<ParticleSystem>());
 		BoyPlayAnim ();
 	}
 
 	public void ChangeBoyHip(GameObject go)
 	{
-		FlyIcon (go, boyHipPos.position, boy.ChangeBoyHip, null, (boyParticles.FindChild("PantParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, boyHipPos.position, boy.ChangeBoyHip, null, boyParticles.FindChild("PantParticle").GetComponent<ParticleSystem>());
 		BoyPlayAnim ();
 	}
 
 	public void ChangeGirlCoth(GameObject go)
 	{		
-		FlyIcon (go, girlClothPos.position, null, girl.ChangeGirlCloth, (girlParticls.FindChild("ClothParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, girlClothPos.position, null, girl.ChangeGirlCloth, girlParticls.FindChild("ClothParticle").GetComponent<ParticleSystem>());
 		GirlPlayAnim ();
 	}
 
 	public void ChangeGirlShoe(GameObject go)
 	{
-		FlyIcon (go, girlShoePos.position, girl.ChangeGirlShoe, null, (girlParticls.FindChild("ShoeParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, girlShoePos.position, girl.ChangeGirlShoe, null, girlParticls.FindChild("ShoeParticle").GetComponent<ParticleSystem>());
 		GirlPlayAnim ();
 	}
 
 	public void ChangeGirlOnepiece(GameObject go)
 	{
-		FlyIcon (go, girlClothPos.position, girl.ChangeGirlOnepiece, null, (girlParticls.FindChild("OnePieceParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, girlClothPos.position, girl.ChangeGirlOnepiece, null, girlParticls.FindChild("OnePieceParticle").GetComponent<ParticleSystem>());
 		GirlPlayAnim ();
 	}
 
 	public void ChangeGirlHip(GameObject go)
 	{
-		FlyIcon (go, girlHipPos.position, null, girl.ChangeGirlHip, (girlParticls.FindChild("PantParticle").GetComponent<ParticleSystem>()));
+		FlyIcon (go, girlHipPos.position, null, girl.ChangeGirlHip, girlParticls.FindChild("PantParticle").GetComponent<ParticleSystem>());
 		GirlPlayAnim ();
 	}
 
@@ -184,7 +184,7 @@ public class DressupViewController : MonoBehaviour {
 
 		// save girl
 		GameObject newGirl = Instantiate (girl.gameObject);
-		newGirl.transform.position = new Vector3(3000, 3000, 0);;
+		newGirl.transform.position = new Vector3(3000, 3000, 0);
 		GameManager.Instance.savedGirl = newGirl;
 		DontDestroyOnLoad (newGirl);
 		newGirl.GetComponentInChildren<Animator> ().Play ("girlbaby_breath");

@@ -44,7 +44,7 @@ public class HomePagePlayButtonController : MonoBehaviour , IPointerClickHandler
     private void NextScene()
     {
         //load next scene
-        Loading loading = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
         loading.nextScene = "Comic1Page";
         // The delay lets the squash and particles play before the scene changes.
         loading.delay = 1.6f;

@@ -30,7 +30,7 @@ public class HomePageUIController : MonoBehaviour {
         
         int soundData = PlayerPrefs.GetInt("audio", 1);
         // The toggle is on when sound is muted; the stored value 0 means muted.
-        btnSound.GetComponent<Toggle>().isOn = soundData == 0 ? true : false;
+        btnSound.GetComponent<Toggle>().isOn = soundData == 0;
         btnSound.GetComponent<Toggle>().onValueChanged.AddListener(OnAudioChange);
 	}
 
@@ -49,23 +49,23 @@ public class HomePageUIController : MonoBehaviour {
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
 
-        Transform alert = Instantiate(Resources.Load<Transform>("IapPopUp")) as Transform;
+        Transform alert = Instantiate(Resources.Load<Transform>("IapPopUp"));
         alert.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
         alert.localScale = Vector3.one;
         alert.localPosition = Vector3.zero;
     }
 
-    void OnAudioChange(bool flag)
+    void OnAudioChange(bool isMuted)
     {
         // Plays before the volume changes, so the sound is heard when muting but not when
         // unmuting.
         AudioManager.Instance.PlaySoundEffect("UI/button_common");          //no sound effect needed when turn on sound, so put here before audio on
 
-        btnSound.GetComponent<Toggle>().isOn = flag;
+        btnSound.GetComponent<Toggle>().isOn = isMuted;
 
-        PlayerPrefs.SetInt("audio", flag == true ? 0 : 1);
+        PlayerPrefs.SetInt("audio", isMuted ? 0 : 1);
         // A toggle that is on means muted, so the global volume is set to zero.
-        AudioListener.volume = flag == true ? 0 : 1f;
+        AudioListener.volume = isMuted ? 0 : 1f;
         PlayerPrefs.Save();
     }
 
@@ -79,7 +79,7 @@ public class HomePageUIController : MonoBehaviour {
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
 
-        RateUsPopUp ruPopUp = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp")) as RateUsPopUp;
+        RateUsPopUp ruPopUp = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
         ruPopUp.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
         ruPopUp.transform.localScale = Vector3.one;
         ruPopUp.transform.localPosition = Vector3.zero;
@@ -151,7 +151,7 @@ public class HomePageUIController : MonoBehaviour {
     private void NextScene()
     {
         //load next scene
-        Loading loading = Instantiate(Resources.Load<Loading>("Loading")) as Loading;
+        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
         loading.nextScene = "StoryPage";
         loading.delay = 1.6f;
     }

@@ -32,7 +32,7 @@ public class UGUIDragLine : MonoBehaviour {
 				// The zero check skips the interpolation for a degenerate segment and avoids
 				// dividing by zero.
 				if(tmpdragEndPos.position.y - tmpdragStartPos.position.y != 0)
-					pos.x = (tmpdragEndPos.position.x - tmpdragStartPos.position.x) * (targetY - tmpdragStartPos.position.y) / (tmpdragEndPos.position.y - tmpdragStartPos.position.y) + tmpdragStartPos.transform.position.x;
+					pos.x = (tmpdragEndPos.position.x - tmpdragStartPos.position.x) * (targetY - tmpdragStartPos.position.y) / (tmpdragEndPos.position.y - tmpdragStartPos.position.y) + tmpdragStartPos.position.x;
 				pos.y = targetY;
 				m_Drag.dragTarget.position = pos;
 			} else {
@@ -41,7 +41,7 @@ public class UGUIDragLine : MonoBehaviour {
 
 				float targetX = Mathf.Clamp (m_Drag.dragTarget.position.x, tmpdragStartPos.position.x, tmpdragEndPos.position.x);
 				if(tmpdragEndPos.position.x - tmpdragStartPos.position.x != 0)
-					pos.y = (tmpdragEndPos.position.y - tmpdragStartPos.position.y) * (targetX - tmpdragStartPos.position.x) / (tmpdragEndPos.position.x - tmpdragStartPos.position.x) + tmpdragStartPos.transform.position.y;
+					pos.y = (tmpdragEndPos.position.y - tmpdragStartPos.position.y) * (targetX - tmpdragStartPos.position.x) / (tmpdragEndPos.position.x - tmpdragStartPos.position.x) + tmpdragStartPos.position.y;
 				pos.x = targetX;
 				m_Drag.dragTarget.position = pos;
 			}
