@@ -51,7 +51,7 @@ public class BathManager : GamePageManager
     private BathStep _currentStep;
 
     private bool _isWashHair = true;
-    private float _currentTemperature = -1f;
+    private float _currentTemperature = MIN_NEGATIVE_TEMPERATURE;
 
     private bool _arrowShowing;
     private bool _isBoy;
@@ -74,7 +74,7 @@ public class BathManager : GamePageManager
     private float _currentWaterProgress;
     private float _speed;
     private float _acceleration = 0.00005f;
-    private Dictionary<string,bool> _tapState = new Dictionary<string, bool>();
+    private Dictionary<string,bool> _tapTurning = new Dictionary<string, bool>();
     private bool _needResetSpeed;
     private bool _setWaterTemperatureDone;
 
@@ -116,10 +116,10 @@ public class BathManager : GamePageManager
         {
             // RateusTime counts visits from 1 to 6; at 6 the popup shows and the counter goes back
             // to 1, so it appears every fifth visit after the first. A value of 0 never advances.
-            int nTray = PlayerPrefs.GetInt("RateusTime", 0);
-            if (nTray > 0)
+            int rateUsTime = PlayerPrefs.GetInt("RateusTime", 0);
+            if (rateUsTime > 0)
             {
-                if (nTray == 6)
+                if (rateUsTime == 6)
                 {
                     RateUsPopUp rateUspop = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
                     rateUspop.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
@@ -135,8 +135,8 @@ public class BathManager : GamePageManager
                     // keeps the game from starting twice.
                     return;
                 } else {
-                    print("rateus time:" + nTray);
-                    PlayerPrefs.SetInt("RateusTime", ++nTray);
+                    print("rateus time:" + rateUsTime);
+                    PlayerPrefs.SetInt("RateusTime", ++rateUsTime);
                     PlayerPrefs.Save();
                 }
             }
@@ -198,7 +198,7 @@ public class BathManager : GamePageManager
         _currentWaterProgress = 0;
         // The temperature starts at the cold end of the -1 to 1 range, so the hot tap has to be
         // used to reach the green band.
-        _currentTemperature = -1;
+        _currentTemperature = MIN_NEGATIVE_TEMPERATURE;
         _speed = 0;
         _acceleration = 0.00005f;
         _needResetSpeed = false;
@@ -274,7 +274,7 @@ public class BathManager : GamePageManager
             {
                 // A tap that is still turning ignores further clicks until its rotate callback
                 // clears the flag.
-                if (_tapState.ContainsKey(name) && _tapState[name])
+                if (_tapTurning.ContainsKey(name) && _tapTurning[name])
                 {
                     return;
                 }
@@ -288,10 +288,10 @@ public class BathManager : GamePageManager
                 if (_setWaterTemperatureDone)
                 {
                     CurrentStepDone();
-                    _tapState[name] = true;
+                    _tapTurning[name] = true;
                     ViewController.RotateSwitch(evt.pointerOnObject.transform, ()=>
                     {
-                        _tapState[name] = false;
+                        _tapTurning[name] = false;
                     });
                     return;
                 }
@@ -333,10 +333,10 @@ public class BathManager : GamePageManager
                     // again after a tap is switched or stopped.
                     _needResetSpeed = true;
                 }
-                _tapState[name] = true;
+                _tapTurning[name] = true;
                 ViewController.RotateSwitch(evt.pointerOnObject.transform, ()=>
                 {
-                    _tapState[name] = false;
+                    _tapTurning[name] = false;
                 });
             }
                 break;
@@ -373,11 +373,9 @@ public class BathManager : GamePageManager
             case BathStep.TakeBady:
                 if (_isDragging)
                 {
-                    float movedisX = 0f;
                     if (_lastPosition.x < evt.position.x)
                     {
-                        movedisX = -MOVE_DIS;
-                        ViewController.MoveBG(movedisX);
+                        ViewController.MoveBG(-MOVE_DIS);
                     }
                 }
                 break;
@@ -671,8 +669,8 @@ public class BathManager : GamePageManager
             }
             // The clamp runs after the state checks, so the state for this frame is based on the
             // unclamped value.
-            _currentTemperature = _currentTemperature > 1f ? 1f : _currentTemperature;
-            _currentTemperature = _currentTemperature < -1f ? -1f : _currentTemperature;
+            _currentTemperature = _currentTemperature > MAX_POSITIVE_TEMPERATURE ? MAX_POSITIVE_TEMPERATURE : _currentTemperature;
+            _currentTemperature = _currentTemperature < MIN_NEGATIVE_TEMPERATURE ? MIN_NEGATIVE_TEMPERATURE : _currentTemperature;
             
         
             UIController.SetTemperature(_currentTemperature);

@@ -338,10 +338,9 @@ public class BathUIController : MonoBehaviour {
     {
         // The fraction the bar is filling to, not its width mid-tween, so a value sent again before
         // the tween ends, or once the bar is full, is not taken for a larger one.
-        float currentProgress = _progressTarget;
         // The bar only ever grows. A lower or equal value is ignored, so it cannot shrink
         // mid-step, and a repeated value starts no tween.
-        if (progress > currentProgress)
+        if (progress > _progressTarget)
         {
             // The value is clamped only after the comparison, so inputs above 1 still fill the bar
             // exactly to BAR_FULL_LENGTH.

@@ -1235,21 +1235,21 @@ public class BathViewController : MonoBehaviour
 
     private void DragHandsCheck(SpriteDrag drag)
     {
-        Transform tmp;
+        Transform baby;
         Vector3 pos;
         if (_isBoy)
         {
-            tmp = _boy;
+            baby = _boy;
             pos = _boyPos.position;
         }
         else
         {
-            tmp = _girl;
+            baby = _girl;
             pos = _girlPos.position;
         }
         // The baby counts as placed once it is within about 0.63 units of its tub position, since
         // 0.4 is the squared distance.
-        if ((tmp.position - pos).sqrMagnitude < 0.4f)
+        if ((baby.position - pos).sqrMagnitude < 0.4f)
         {
             drag.enabled = false;
             PlaceBaby(_isBoy);
@@ -1260,9 +1260,8 @@ public class BathViewController : MonoBehaviour
     {
         Transform sprinkler = _tools[BathManager.BathStep.WashBubble];
 
-        // The sprinkler is mirrored when it crosses the parent of a restrict marker. Different
-        // markers are used for each direction, which gives hysteresis and stops the sprinkler from
-        // flipping back and forth at a single line.
+        // The sprinkler is mirrored when it crosses the parent of a restrict marker. Both markers
+        // share that parent, so it turns at the same line in either direction.
         if (_facingLeft)
         {
             if (drag.transform.position.x < _restrictRight.parent.position.x)

@@ -38,10 +38,10 @@ public class BedTimeManager : GamePageManager
 				// A count of 0 means counting hasn't started, so there is no prompt and no
 				// increment. From 1 the count rises each visit, and at 6 the popup shows and the
 				// count drops to 1. That makes it one prompt every sixth visit.
-				int index = PlayerPrefs.GetInt("RateusTime", 0);
-				if(index > 0)
+				int rateUsTime = PlayerPrefs.GetInt("RateusTime", 0);
+				if(rateUsTime > 0)
 				{
-					if(index == 6)
+					if(rateUsTime == 6)
 					{
 						RateUsPopUp popup = Instantiate (Resources.Load<RateUsPopUp> ("RateUsPopUp"));
 						popup.transform.SetParent (GameObject.FindGameObjectWithTag ("Canvas").transform);
@@ -58,8 +58,8 @@ public class BedTimeManager : GamePageManager
 					}
 					else
 					{
-						print ("rateus time:" + index);
-						PlayerPrefs.SetInt ("RateusTime", ++index);
+						print ("rateus time:" + rateUsTime);
+						PlayerPrefs.SetInt ("RateusTime", ++rateUsTime);
 						PlayerPrefs.Save ();
 
 						StartGame();

@@ -161,9 +161,9 @@ public class BedTimeViewController : MonoBehaviour
 
         // A handler is added each time this runs, so calling it more than once would resize the
         // collider once per registration.
-        blanket.GetComponent<SpriteDrag>().OnBeginDragAction += (obj) =>
+        blanket.GetComponent<SpriteDrag>().OnBeginDragAction += (drag) =>
          {
-             obj.GetComponent<BoxCollider2D>().size = new Vector2(4.4f, 3.3f);
+             drag.GetComponent<BoxCollider2D>().size = new Vector2(4.4f, 3.3f);
          };
     }
 

@@ -32,11 +32,11 @@ public class DressupManager : GamePageManager
             // starts; when it reaches 6 the prompt shows and the counter goes back to 1, so the
             // prompt comes every fifth start after that.
             if(!UnlockManager.instance.GetRateused()){
-                int rate = PlayerPrefs.GetInt("RateusTime",0);
-                if(rate>0){
+                int rateUsTime = PlayerPrefs.GetInt("RateusTime",0);
+                if(rateUsTime>0){
                     //Time to Rate US
 
-                    if(rate==6){
+                    if(rateUsTime==6){
                         RateUsPopUp pop = GameObject.Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
                         pop.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
                         pop.transform.localScale = Vector3.one;
@@ -53,8 +53,8 @@ public class DressupManager : GamePageManager
                     }
                     else
                     {
-                        print("rateus time:"+rate);
-                        PlayerPrefs.SetInt("RateusTime",++rate);
+                        print("rateus time:"+rateUsTime);
+                        PlayerPrefs.SetInt("RateusTime",++rateUsTime);
                         PlayerPrefs.Save();
                     }
                 }

@@ -136,8 +136,8 @@ public class DressupUIController : MonoBehaviour
 		bar.DOKill ();
 		// A bar still collapsed (scale below 0.5) waits 0.5 s for the grow-in before sliding. An
 		// already open bar slides at once.
-		float time = secondIconBar.localScale.y < 0.5f ? 0.5f : 0;	
-		bar.DOAnchorPosX (0, 0.7f).SetDelay (time).SetEase (Ease.OutBack);
+		float delay = secondIconBar.localScale.y < 0.5f ? 0.5f : 0;	
+		bar.DOAnchorPosX (0, 0.7f).SetDelay (delay).SetEase (Ease.OutBack);
 	}
 
 	void ClearSecondbar()

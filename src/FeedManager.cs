@@ -323,10 +323,10 @@ public class FeedManager : GamePageManager
                 // Rate-prompt counter. 0 means counting has not started, and the counter only
                 // increments once it is positive. It counts 1 to 6; at 6 the popup shows and the
                 // counter goes back to 1, so the popup appears about every fifth entry.
-                int timeuse = PlayerPrefs.GetInt("RateusTime", 0);
-                if (timeuse > 0)
+                int rateUsTime = PlayerPrefs.GetInt("RateusTime", 0);
+                if (rateUsTime > 0)
                 {
-                    if (timeuse == 6)
+                    if (rateUsTime == 6)
                     {
                         RateUsPopUp rateus = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
                         rateus.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
@@ -343,8 +343,8 @@ public class FeedManager : GamePageManager
                     }
                     else
                     {
-                        print("rateus time:" + timeuse);
-                        PlayerPrefs.SetInt("RateusTime", ++timeuse);
+                        print("rateus time:" + rateUsTime);
+                        PlayerPrefs.SetInt("RateusTime", ++rateUsTime);
                         PlayerPrefs.Save();
                     }                    
                 }
