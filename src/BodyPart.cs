@@ -523,17 +523,17 @@ public class BodyPart : MonoBehaviour
             // visibility anyway.
             if (www.error == null || www.error.Length == 0)
             {
-                Texture2D tt = www.textureNonReadable;
-                tt.wrapMode = TextureWrapMode.Clamp;
+                Texture2D texture = www.textureNonReadable;
+                texture.wrapMode = TextureWrapMode.Clamp;
 
 
-                sr.sprite = Sprite.Create(tt, new Rect(0, 0, tt.width, tt.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
+                sr.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
                 // The texture is named after its path, which makes loaded outfit pieces easy to
                 // identify at runtime.
-                tt.name = url;
+                texture.name = url;
                 if (callBack != null)
                 {
-                    callBack(tt);
+                    callBack(texture);
 
                 }
             }

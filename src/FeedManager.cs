@@ -184,9 +184,9 @@ public class FeedManager : GamePageManager
 		if( _currentStep == MakingStep.FeedBaby )
 		{
 			UIController.ShowDoneBtn( true );
-            ConfirmPopUpController.CreateAlert().Show("Do you wanna try another food?", (bool resut) =>
+            ConfirmPopUpController.CreateAlert().Show("Do you wanna try another food?", (bool result) =>
             {
-                if (resut)
+                if (result)
                 {
                     Reset();
                 }

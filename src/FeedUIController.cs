@@ -99,9 +99,9 @@ public class FeedUIController : MonoBehaviour
 
 			// The width is zeroed each time the bar is shown, so a new task starts empty and
 			// SetProgress compares against zero.
-			Vector3 pos = _progressBar.sizeDelta;
-			pos.x = 0;
-			_progressBar.sizeDelta = pos;
+			Vector2 size = _progressBar.sizeDelta;
+			size.x = 0;
+			_progressBar.sizeDelta = size;
 			_progress.DOLocalMove( _topshowPos, 0.5f ).OnComplete(()=> 
 			{
 				

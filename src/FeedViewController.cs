@@ -63,14 +63,14 @@ public class FeedViewController : MonoBehaviour
     /// </summary>
     public void HideFoodLock()
     {
-        Transform lock2 = null;
+        Transform lockIcon = null;
         int count = _choice.childCount;
         for (int i = 0; i < count; ++i)
         {
-            lock2 = _choice.GetChild(i).FindChild("lock");
-            if (lock2 != null)
+            lockIcon = _choice.GetChild(i).FindChild("lock");
+            if (lockIcon != null)
             {
-                lock2.gameObject.SetActive(false);
+                lockIcon.gameObject.SetActive(false);
             }
         }
     }
@@ -257,19 +257,19 @@ public class FeedViewController : MonoBehaviour
         }
         else
         {
-            Transform boyFog = null;
-            Transform girlFog = null;
+            Transform boyDrink = null;
+            Transform girlDrink = null;
             System.Action<SpriteDrag> DragCheck = null;
             switch (type)
             {
                 case FeedManager.FoodType.MilkPowder:
-                    boyFog = _boyBottle;
-                    girlFog = _girlBottle;
+                    boyDrink = _boyBottle;
+                    girlDrink = _girlBottle;
                     DragCheck = DragMilkBottleCheck;
                     break;
                 case FeedManager.FoodType.FruitJuice:
-                    boyFog = _boyCup;
-                    girlFog = _girlCup;
+                    boyDrink = _boyCup;
+                    girlDrink = _girlCup;
                     DragCheck = DragCupCheck;
                     break;
             }
@@ -285,18 +285,18 @@ public class FeedViewController : MonoBehaviour
             switch (_currentStatue)
             {
                 case 0:
-                    EnableCheck(boyFog);
-                    EnableCheck(girlFog);
-                    ShowDragGesture(boyFog.position, _boyMousePos);
+                    EnableCheck(boyDrink);
+                    EnableCheck(girlDrink);
+                    ShowDragGesture(boyDrink.position, _boyMousePos);
                     Boy.GetComponent<Animator>().Play("boybaby_eat_beforeeat");
                     Girl.GetComponent<Animator>().Play("girlbaby_eat_beforeeat");
                     break;
                 case 1:
-                    ShowDragGesture(girlFog.position, _girlMousePos);
+                    ShowDragGesture(girlDrink.position, _girlMousePos);
                     Girl.GetComponent<Animator>().Play("girlbaby_eat_beforeeat");
                     break;
                 case 2:
-                    ShowDragGesture(boyFog.position, _boyMousePos);
+                    ShowDragGesture(boyDrink.position, _boyMousePos);
                     Boy.GetComponent<Animator>().Play("boybaby_eat_beforeeat");
                     break;
                 default:
@@ -1058,10 +1058,10 @@ public class FeedViewController : MonoBehaviour
         _isMixerOn = true;
         HideArrow(_mixerSwitch);
         _mixerSwitch.GetComponent<BoxCollider2D>().enabled = false;
-        Transform baseOn = _gruelMixer.FindChild("MixBase");
-        baseOn.GetComponent<SpriteRenderer>().sprite = baseOn.FindChild("On").GetComponent<SpriteRenderer>().sprite;
-        Transform temp = _gruelMixer.FindChild("DragPart/CookPart");
-        _sauce = temp.FindChild("sauce");
+        Transform mixBase = _gruelMixer.FindChild("MixBase");
+        mixBase.GetComponent<SpriteRenderer>().sprite = mixBase.FindChild("On").GetComponent<SpriteRenderer>().sprite;
+        Transform cookPart = _gruelMixer.FindChild("DragPart/CookPart");
+        _sauce = cookPart.FindChild("sauce");
         // The sauce starts fully transparent with its mask at the base rect. MixingSauce fades it
         // in and then raises it.
         Color c = _sauce.GetComponent<SpriteRenderer>().color;
@@ -1070,8 +1070,7 @@ public class FeedViewController : MonoBehaviour
         _sauce.GetComponent<SpriteMask>().maskSize = GRUEL_SAUCE;
         _sauceSprite1 = _sauce.FindChild("left").GetComponent<SpriteRenderer>().sprite;
         _sauceSprite2 = _sauce.FindChild("right").GetComponent<SpriteRenderer>().sprite;
-        Transform Normal = temp.FindChild("Normal");
-        Normal.GetComponent<SpriteRenderer>().DOFade(0, 5f);
+        cookPart.FindChild("Normal").GetComponent<SpriteRenderer>().DOFade(0, FeedManager.GRUEL_MIX_TIME);
         
         // Swaps the sauce between its left and right sprites every 0.1 s until _isMixerOn is
         // cleared.
@@ -1125,8 +1124,8 @@ public class FeedViewController : MonoBehaviour
         _sauce.localPosition = new Vector3(0, -0.065f, -1);
         HideArrow(_mixerSwitch);
         _mixerSwitch.GetComponent<BoxCollider2D>().enabled = false;
-        Transform baseOn = _gruelMixer.FindChild("MixBase");
-        baseOn.GetComponent<SpriteRenderer>().sprite = baseOn.FindChild("Off").GetComponent<SpriteRenderer>().sprite;
+        Transform mixBase = _gruelMixer.FindChild("MixBase");
+        mixBase.GetComponent<SpriteRenderer>().sprite = mixBase.FindChild("Off").GetComponent<SpriteRenderer>().sprite;
         FeedManager.Instance.CurrentStepDone();
     }
     #endregion
@@ -1225,18 +1224,18 @@ public class FeedViewController : MonoBehaviour
         _needDragCheck = true;
         // State 0 starts the gesture at the boy bottle. States 1 and 2 start it at the bottle
         // that is left.
-        Vector3 endPos = Vector3.zero;
+        Vector3 beginPos = Vector3.zero;
         switch (_currentStatue)
         {
             case 0:
                 EnableCheck(_boyBottle);
                 EnableCheck(_girlBottle);
-                endPos = _boyBottle.position;
+                beginPos = _boyBottle.position;
                 break;
             case 1:
                 _girlBottle.GetComponent<BoxCollider2D>().enabled = true;
                 _girlBottle.GetComponent<SpriteDrag>().enabled = true;
-                endPos = _girlBottle.position;
+                beginPos = _girlBottle.position;
                 if (isReset)
                 {
                     _girlBottle.GetComponent<SpriteDrag>().OnDragAction += DragBottleToBowlCheck;
@@ -1245,7 +1244,7 @@ public class FeedViewController : MonoBehaviour
             case 2:
                 _boyBottle.GetComponent<BoxCollider2D>().enabled = true;
                 _boyBottle.GetComponent<SpriteDrag>().enabled = true;
-                endPos = _boyBottle.position;
+                beginPos = _boyBottle.position;
                 if (isReset)
                 {
                     _boyBottle.GetComponent<SpriteDrag>().OnDragAction += DragBottleToBowlCheck;
@@ -1254,7 +1253,7 @@ public class FeedViewController : MonoBehaviour
             default:
                 break;
         }
-        ShowDragGesture(endPos, _bowl.position);
+        ShowDragGesture(beginPos, _bowl.position);
 
     }
     #endregion
@@ -1635,8 +1634,8 @@ public class FeedViewController : MonoBehaviour
         _isBoy = isBoy;
         StopGestureAnim();
         _needDragCheck = false;
-        Transform settingBottle = isBoy ? _girlBottle : _boyBottle;
-        settingBottle.GetComponent<BoxCollider2D>().enabled = false;
+        Transform otherBottle = isBoy ? _girlBottle : _boyBottle;
+        otherBottle.GetComponent<BoxCollider2D>().enabled = false;
         bottle.GetComponent<SpriteDrag>().OnDragAction -= DragBottleToBowlCheck;
         bottle.position = _bowl.FindChild("BottlePos").position;
         bottle.FindChild("naipin_d").GetComponent<SpriteRenderer>().sortingOrder = 7;
@@ -1754,11 +1753,11 @@ public class FeedViewController : MonoBehaviour
         // Random.Range(int, int) excludes the upper bound, so this is 1 or 2: an even chance to
         // eat or refuse. A refusing baby's bottle stays active and draggable. Random.Range(1, 4)
         // then picks angry voice 1 to 3.
-        bool isAnimation = Random.Range(1, 3) == 1;
+        bool willEat = Random.Range(1, 3) == 1;
         StringBuilder sb = new StringBuilder();
         Transform baby = isBoy ? Boy : Girl;
         float InvokeTime;
-        if (isAnimation)
+        if (willEat)
         {
             bottle.GetComponent<SpriteDrag>().enabled = false;
             bottle.GetComponent<BoxCollider2D>().enabled = false;
@@ -1768,7 +1767,7 @@ public class FeedViewController : MonoBehaviour
             sb.Append("baby_eat_bottle");
             baby.GetComponent<Animator>().Play(sb.ToString());
             StartCoroutine(BabyEat(isBoy, 3));
-            InvokeTime = 4f;
+            InvokeTime = WAIT_TIME_AFTER_EACH_COMPLETE;
         }
         else
         {
@@ -1779,7 +1778,7 @@ public class FeedViewController : MonoBehaviour
             sb.Append("Voices/Baby angry ");
             sb.Append(Random.Range(1, 4));
             FeedManager.Instance.PlayAudio(sb.ToString(), true);
-            InvokeTime = 2f;
+            InvokeTime = WAIT_TIME_AFTER_EACH_COMPLETE2;
         }
         // A refusal still counts the baby as done, because the state moved forward above.
         if (_currentStatue != 3)
@@ -1813,11 +1812,11 @@ public class FeedViewController : MonoBehaviour
         {
             _currentStatue = 3;
         }
-        bool isAnimation = Random.Range(1, 3) == 1;
+        bool willEat = Random.Range(1, 3) == 1;
         StringBuilder sb = new StringBuilder();
         Transform baby = isBoy ? Boy : Girl;
         float InvokeTime;
-        if (isAnimation)
+        if (willEat)
         {
             cup.GetComponent<SpriteDrag>().enabled = false;
             cup.GetComponent<BoxCollider2D>().enabled = false;
@@ -1827,7 +1826,7 @@ public class FeedViewController : MonoBehaviour
             sb.Append("baby_eat_bottle2");
             baby.GetComponent<Animator>().Play(sb.ToString());
             StartCoroutine(BabyEat(isBoy, 3));
-            InvokeTime = 4f;
+            InvokeTime = WAIT_TIME_AFTER_EACH_COMPLETE;
         }
         else
         {
@@ -1838,7 +1837,7 @@ public class FeedViewController : MonoBehaviour
             sb.Append("Voices/Baby angry ");
             sb.Append(Random.Range(1, 4));
             FeedManager.Instance.PlayAudio(sb.ToString(), true);
-            InvokeTime = 2f;
+            InvokeTime = WAIT_TIME_AFTER_EACH_COMPLETE2;
         }
         if (_currentStatue != 3)
         {
@@ -1930,8 +1929,7 @@ public class FeedViewController : MonoBehaviour
             _fruits[i].gameObject.SetActive(true);
             _fruits[i].GetComponent<BoxCollider2D>().enabled = false;
             _fruits[i].GetComponent<SpriteDrag>().enabled = true;
-            Transform temp = _fruits[i].parent.FindChild("InitPos");
-            _fruits[i].localPosition = temp.localPosition;
+            _fruits[i].localPosition = _fruits[i].parent.FindChild("InitPos").localPosition;
             _fruits[i].localEulerAngles = Vector3.zero;
             _fruits[i].localScale = Vector3.one;
             _fruits[i].parent.FindChild("Chosed").gameObject.SetActive(false);
@@ -1992,8 +1990,7 @@ public class FeedViewController : MonoBehaviour
         int count = _fruitsInMixer.Count;
         for (int i = 0; i < count; ++i)
         {
-            Transform fruit = _fruitsInMixer[i];
-            MixingFruit(fruit);
+            MixingFruit(_fruitsInMixer[i]);
         }
         Transform juice = _juiceMixer.FindChild("Juice");
         Transform juiceTop = juice.FindChild("juiceTop");
@@ -2004,7 +2001,7 @@ public class FeedViewController : MonoBehaviour
         juiceIn.GetComponent<SpriteMask>().maskSize = FRUIT_JUICE;
         juice.gameObject.SetActive(true);
         FeedManager.Instance.BeginMixJuice();
-        juiceTop.DOLocalMoveY(0, 5f).SetEase(Ease.Linear);
+        juiceTop.DOLocalMoveY(0, FeedManager.FRUIT_MIX_TIME).SetEase(Ease.Linear);
     }
 
     /// <summary>
@@ -2412,18 +2409,18 @@ public class FeedViewController : MonoBehaviour
         }
     }
 
-    private void DragLidBackToMixerCheck(SpriteDrag spatula)
+    private void DragLidBackToMixerCheck(SpriteDrag lid)
     {
         if (!_needDragCheck)
         {
             return;
         }
         // Compared in local space, unlike the other checks.
-        Vector3 dis = spatula.transform.localPosition - _gruelMixerLidupPos.localPosition;
+        Vector3 dis = lid.transform.localPosition - _gruelMixerLidupPos.localPosition;
         dis.z = 0;
         if (dis.sqrMagnitude < DISTANCE_CHECK)
         {
-            spatula.enabled = false;
+            lid.enabled = false;
             AfterPutLidBack();
         }
     }
@@ -2537,13 +2534,13 @@ public class FeedViewController : MonoBehaviour
         {
             _currentStatue = 3;
         }
-        bool isAnimation = Random.Range(1, 3) == 1;
+        bool willEat = Random.Range(1, 3) == 1;
         StringBuilder sb = new StringBuilder();
         Transform baby = isBoy ? Boy : Girl;
         // The spoon loses its handler whether the baby eats or refuses: PreFeedBabyGruel adds it
         // again for the next offer.
         spoon.GetComponent<SpriteDrag>().OnDragAction -= DragGruelToBabyCheck;
-        if (isAnimation)
+        if (willEat)
         {
             // Only when the baby eats does the spoon snap to the mouth.
             spoon.position = isBoy ? _boyMousePos : _girlMousePos;
@@ -2568,7 +2565,7 @@ public class FeedViewController : MonoBehaviour
                 ShowGruelBowl(false);
                 ShowSpoon(false);
                 _currentStatue = 0;
-                FeedManager.Instance.CurrentStepDone(2f);
+                FeedManager.Instance.CurrentStepDone(WAIT_TIME_AFTER_EACH_COMPLETE2);
             }
         }
     }
@@ -2596,14 +2593,13 @@ public class FeedViewController : MonoBehaviour
                             ShowGruelBowl(false);
                             ShowSpoon(false);
                             _currentStatue = 0;
-                            FeedManager.Instance.CurrentStepDone(4);
+                            FeedManager.Instance.CurrentStepDone(WAIT_TIME_AFTER_EACH_COMPLETE);
                         }
                     });
             });
         yield return new WaitForSeconds(isBoy ? 0.4f : 0.6f);
         StringBuilder sb = new StringBuilder();
-        string prefix = isBoy ? "boy" : "girl";
-        sb.Append(prefix);
+        sb.Append(isBoy ? "boy" : "girl");
         sb.Append("baby_eat_1");
         baby.GetComponent<Animator>().Play(sb.ToString());
     }
@@ -2771,8 +2767,8 @@ public class FeedViewController : MonoBehaviour
         _spatula.DOLocalRotate(new Vector3(0, 0, 15), 0.5f).OnComplete(() =>
             {
                 cookPart.SetParent(_pot, true);
-                // Renamed so TurnOffHeater, DelayShowSteam and AddVegetableToSpatulaFromPot can
-                // find it in the pot.
+                // Renamed so DelayShowSteam and AddVegetableToSpatulaFromPot can find it in the
+                // pot.
                 cookPart.name = "CookPart";
                 _spatula.GetComponent<SpriteRenderer>().sortingOrder = 4;
                 cookPart.DOLocalMove(_vegetableInPotPos, 0.5f).OnComplete(() =>

@@ -63,7 +63,7 @@ public class WipeTool : MonoBehaviour
 		if (CompleteProgress == 0) {
 			_completeProgress = 0.9f;
 		} else {
-			_completeProgress = CompleteProgress * 1f/ 100f;
+			_completeProgress = CompleteProgress / 100f;
 		}
 	}
 
