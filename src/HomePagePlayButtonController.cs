@@ -26,7 +26,7 @@ public class HomePagePlayButtonController : MonoBehaviour , IPointerClickHandler
             playParticle.Play();
         }
 
-        Destroy(transform.GetComponentInChildren<DG.Tweening.DOTweenAnimation>());
+        Destroy(transform.GetComponentInChildren<DOTweenAnimation>());
 
         Transform icon = transform.FindChild("ButtonPlay");
 
