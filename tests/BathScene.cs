@@ -6,10 +6,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// The Bath scene as its scripts look it up (GAPS.md, scene-hierarchy contract): the page with its
-/// input manager, the view (tub, taps, tools, babies, hands, blankets) and the UI under the Canvas,
-/// with the Inspector fields and wiring a scene holds, built inactive and woken together as a loaded
-/// scene is; then the player's gestures.
+/// The Bath scene as its scripts look it up: the page with its input manager, the view (tub, taps,
+/// tools, babies, hands, blankets) and the UI under the Canvas, with the Inspector fields and wiring
+/// a scene holds, built inactive and woken together as a loaded scene is; then the player's gestures.
 /// </summary>
 public abstract class BathScene : World
 {
